@@ -1,0 +1,18 @@
+using UnityEngine;
+using UnityEngine.UI;
+using DG.Tweening;
+
+public class ClassRoomStoryController : MonoBehaviour {
+
+	void Start () {
+		
+	}
+
+	void Update () {
+		
+	}
+
+    public void Init()
+    {
+    }
+}

@@ -1,0 +1,200 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System.Collections;
+using System.Collections.Generic;
+using ES2Types;
+using DG.Tweening;
+public class ClassRoomUIController : MonoBehaviour
+{
+    public static ClassRoomUIController Instance;
+
+    public RectTransform m_BtnHome;
+    public RectTransform m_BtnStore;
+    public RectTransform m_BtnMoregame;
+    public RectTransform m_BtnProgress;
+    public RectTransform m_FirstBar;
+    public RectTransform m_SecondBar;
+    private RectTransform m_SecondContent;
+    public List<RectTransform> m_BarContentList;
+
+    void Awake()
+    {
+        Instance = this;
+        m_SecondContent = m_SecondBar.Find("ScrollBar/Viewport/Content") as RectTransform;
+        m_FirstBar.gameObject.SetActive(false);
+        m_SecondBar.gameObject.SetActive(false);
+    }
+
+    public void Init()
+    {
+    }
+
+    public void HideHandTip()
+    {
+    }
+
+    public void ShowHandTip(Vector3 startPos, Vector3 endPos,float during)
+    {
+    }
+
+    #region 第一栏目与第二栏目
+    public IEnumerator ShowUI()
+    {
+        BlockLayer.Show("BlockLayer2");
+        m_FirstBar.gameObject.SetActive(true);
+        for (int i = 1; i < m_FirstBar.childCount && i < 7; i++)
+        {
+            RectTransform child = m_FirstBar.GetChild(i) as RectTransform;
+            Vector2 position = child.anchoredPosition;
+            position.x -= 200;
+            child.anchoredPosition = position;
+        }
+        yield return new WaitForSeconds(0.4f);
+        AudioManager.Instance.PlaySoundEffect(AudioManager.UI_EFFECT_PATH + "RopeSwing");
+        yield return m_FirstBar.DOAnchorPosX(85, 0.4f).SetEase(Ease.OutBack).WaitForCompletion();
+
+        yield return new WaitForSeconds(0.05f);
+
+        for (int i = 1; i < m_FirstBar.childCount && i < 7; i++)
+        {
+            RectTransform child = m_FirstBar.GetChild(i) as RectTransform;
+            child.DOAnchorPosX(child.anchoredPosition.x + 200, 0.25f).SetEase(Ease.OutBack);
+            AudioManager.Instance.PlaySoundEffect(AudioManager.UI_EFFECT_PATH + "button_common");
+            yield return new WaitForSeconds(0.1f);
+        }
+
+        BlockLayer.Remove();
+        yield return new WaitForSeconds(0.25f);
+        AudioManager.Instance.PlaySoundEffect(AudioManager.UI_EFFECT_PATH + "RopeSwing");
+        m_BtnStore.DOAnchorPosY(-55, 0.2f).SetEase(Ease.OutBack);
+        m_BtnHome.DOAnchorPosY(-55, 0.2f).SetEase(Ease.OutBack).SetDelay(0.1f);
+        m_BtnMoregame.DOAnchorPosY(-155, 0.2f).SetEase(Ease.OutBack).SetDelay(0.2f);
+        AudioManager.Instance.PlaySoundEffect(AudioManager.UI_EFFECT_PATH + "RopeSwing", 1, 0.2f);
+        m_BtnProgress.DOAnchorPosX(-88, 0.2f).SetEase(Ease.OutBack).SetDelay(0.5f);
+        AudioManager.Instance.PlaySoundEffect(AudioManager.UI_EFFECT_PATH + "RopeSwing", 1, 0.5f);
+    }
+
+    public void ShowFirstBar()
+    {
+        BlockLayer.Show("BlockLayer2");
+        m_FirstBar.gameObject.SetActive(true);
+        m_FirstBar.DOKill();
+        AudioManager.Instance.PlaySoundEffect(AudioManager.UI_EFFECT_PATH + "RopeSwing", 1, 0.9f);
+        m_FirstBar.DOAnchorPosX(85, 0.4f).SetDelay(0.9f).SetEase(Ease.OutBack).OnComplete(() => {
+            BlockLayer.Remove();
+        });
+    }
+
+    public void HideFirstBar()
+    {
+        m_FirstBar.DOKill();
+        AudioManager.Instance.PlaySoundEffect(AudioManager.UI_EFFECT_PATH + "RopeSwing");
+        m_FirstBar.DOAnchorPosX(-90, 0.4f).SetEase(Ease.InBack);
+    }
+
+    public void ShowSecondBar(int barIndex)
+    {
+        if (m_BarContentList == null || barIndex < 0 || barIndex >= m_BarContentList.Count)
+            return;
+        RectTransform content = m_BarContentList[barIndex];
+
+        BlockLayer.Show("BlockLayer2");
+        ClearSecondBarContent();
+        m_FirstBar.DOKill();
+        AudioManager.Instance.PlaySoundEffect(AudioManager.UI_EFFECT_PATH + "RopeSwing", 1, 0.4f);
+        m_FirstBar.DOAnchorPosX(-90, 0.4f).SetDelay(0.4f).SetEase(Ease.InBack).OnComplete(() => {
+            m_FirstBar.gameObject.SetActive(false);
+        });
+
+
+        m_SecondBar.gameObject.SetActive(true);
+        content.gameObject.SetActive(true);
+        content.SetParent(m_SecondContent);
+        content.localScale = Vector3.one;
+        content.anchoredPosition = new Vector2(0, content.sizeDelta.y * 0.5f);
+        m_SecondContent.sizeDelta = new Vector2(m_SecondContent.sizeDelta.x, content.sizeDelta.y);
+        m_SecondContent.anchoredPosition = Vector2.zero;
+
+        m_SecondBar.DOKill();
+        AudioManager.Instance.PlaySoundEffect(AudioManager.UI_EFFECT_PATH + "RopeSwing", 1, 1);
+        m_SecondBar.DOAnchorPosX(85, 0.4f).SetDelay(1).SetEase(Ease.OutBack).OnComplete(() =>
+        {
+            BlockLayer.Remove();
+        });
+
+        content.DOKill();
+        content.DOAnchorPosY(0, 0.75f).SetDelay(1.4f).SetEase(Ease.InOutSine);
+    }
+
+    public void HideSecondBar()
+    {
+        BlockLayer.Show("BlockLayer2");
+
+        m_SecondBar.DOKill();
+        AudioManager.Instance.PlaySoundEffect(AudioManager.UI_EFFECT_PATH + "RopeSwing", 1, 0.4f);
+        m_SecondBar.DOAnchorPosX(-120, 0.4f).SetDelay(0.4f).SetEase(Ease.InBack).OnComplete(() => {
+            m_SecondBar.gameObject.SetActive(false);
+        });
+
+
+        m_FirstBar.gameObject.SetActive(true);
+
+        m_FirstBar.DOKill();
+        AudioManager.Instance.PlaySoundEffect(AudioManager.UI_EFFECT_PATH + "RopeSwing", 1, 0.9f);
+        m_FirstBar.DOAnchorPosX(85, 0.4f).SetDelay(0.9f).SetEase(Ease.OutBack).OnComplete(() => {
+            BlockLayer.Remove();
+        });
+    }
+
+    private void ClearSecondBarContent()
+    {
+    }
+    #endregion
+
+    #region 进度按钮
+    public void ShowProgressPopup(Transform btn)
+    {
+        BasePopUp.Show<CheckListPopup>("ClassRoomChecklistPopup", btn);
+    }
+
+    public void ShowProgressChangeAnim()
+    {
+        m_BtnProgress.DOKill();
+        m_BtnProgress.DOLocalRotate(new Vector3(0, 0, 360), 1f, RotateMode.FastBeyond360).SetEase(Ease.InOutQuart).OnComplete(()=> { 
+            m_BtnProgress.localRotation = Quaternion.identity;
+        });
+    }
+    #endregion
+
+
+
+
+    public void UnlockToolsAndDecoras()
+    {
+        foreach (RectTransform content in m_BarContentList)
+        {
+            UnlockToolIcons(content);
+        }
+    }
+    void UnlockToolIcons(Transform icons)
+    {
+        if (icons)
+        {
+            foreach (ToolIconButton icon in icons.GetComponentsInChildren<ToolIconButton>(true))
+            {
+                icon.Unlock(false);
+            }
+        }
+    }
+
+    public void UnlockLevels()
+    { 
+        foreach (BaseTool tool in m_FirstBar.GetComponentsInChildren<BaseTool>(true))
+        {
+            if (tool.iapShopType == IapPopUp.IapShopType.Full_Level)
+            {
+                tool.Unlock();
+            }
+        }
+    }
+}
