@@ -189,7 +189,7 @@ public class ClassRoomGameController : BaseView
     // Show the time table popup
     public void ShowTimetablePopup(Transform btn)
     {
-        BasePopUp.Show<ColorPaletterPopup>("TimetablePopup", btn);
+        BasePopUp.Show<TimetablePopup>("TimetablePopup", btn);
     }
 
 

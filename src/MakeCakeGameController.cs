@@ -395,7 +395,6 @@ public class MakeCakeGameController : BaseView
 
     public void SetCurrentSelectCakeInfo(int type, int index)
     {
-        m_Cake.SaveCake();
         if (type == 3)
         {
             m_Cake.m_CardColorIndex = index;
@@ -422,6 +421,7 @@ public class MakeCakeGameController : BaseView
                 Instance.SetCurrentSelectCakeBuffer(index);
             }
         }
+        m_Cake.SaveCake();
     }
 
     public void SetCakeCardData(byte[] data)

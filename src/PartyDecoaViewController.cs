@@ -368,6 +368,12 @@ public class PartyDecoaViewController : BaseView
         GamePageManager.gamePageInstance.PlayRandomSound();
         flower1.GetComponentInChildren<ParticleSystem>().Play();
         flower2.GetComponentInChildren<ParticleSystem>().Play();
+
+        if (!PartyDecoaManager.Instance.STEP_2)
+        {
+            PartyDecoaManager.Instance.STEP_2 = true;
+            PartyDecoaManager.Instance.CheckLevelComplete();
+        }
     }
     #endregion
     #region Step_3
@@ -388,6 +394,12 @@ public class PartyDecoaViewController : BaseView
         lightL.transform.parent.parent.GetComponentInChildren<ParticleSystem>().Play();
         lightLAnim.enabled = true;
         lightRAnim.enabled = true;
+
+        if (!PartyDecoaManager.Instance.STEP_3)
+        {
+            PartyDecoaManager.Instance.STEP_3 = true;
+            PartyDecoaManager.Instance.CheckLevelComplete();
+        }
     }
     #endregion
     #region Step_5
@@ -402,9 +414,9 @@ public class PartyDecoaViewController : BaseView
         path = "Level_Party/decoalight/part/Debris_5_" + index + "_" + (i + 1) + ".png";
         StartCoroutine(LoadSpriteAndReplace(path, decoraLight2, null));
 
-        if (!PartyDecoaManager.Instance.STEP_3)
+        if (!PartyDecoaManager.Instance.STEP_5)
         {
-            PartyDecoaManager.Instance.STEP_3 = true;
+            PartyDecoaManager.Instance.STEP_5 = true;
             PartyDecoaManager.Instance.CheckLevelComplete();
         }
 

@@ -1,0 +1,216 @@
+// Stand-in for DOTween (DG.Tweening): a tween's timing (delay, loops, ease, completion) and the tween of one value.
+using System;
+using UnityEngine;
+
+namespace DG.Tweening
+{
+    public abstract class Tween
+    {
+        // Float steps of 1/60 s do not add up exactly: a time this close to a mark counts as reaching it.
+        internal const float Epsilon = 1e-4f;
+
+        internal object target;
+        internal float duration;
+        internal float delay;
+        internal int loops = 1;
+        internal LoopType loopType = LoopType.Restart;
+        internal Ease ease = Ease.Linear;
+        internal TweenCallback onComplete;
+        // The sequence that drives this tween, or null when it runs on its own.
+        internal Sequence owner;
+        internal bool isKilled;
+        internal bool isComplete;
+
+        float m_Time;
+        bool m_Started;
+        int m_Loop;
+
+        internal Tween(object target, float duration)
+        {
+            this.target = target;
+            this.duration = duration;
+            TweenManager.Add(this);
+        }
+
+        internal bool IsAlive
+        {
+            get { return !isKilled && !isComplete; }
+        }
+
+        internal bool IsTargetGone
+        {
+            get { return target is UnityEngine.Object o && !o; }
+        }
+
+        // Seconds of all the loops (its delay not included); infinite loops give infinity.
+        internal float FullDuration
+        {
+            get { return loops < 0 ? float.PositiveInfinity : duration * loops; }
+        }
+
+        // The tween's length: its loops, without its delay (for a Sequence: its parts, their delays included).
+        public float Duration(bool includeLoops = true)
+        {
+            return includeLoops ? FullDuration : duration;
+        }
+
+        public void Kill()
+        {
+            if (isKilled)
+            {
+                return;
+            }
+            isKilled = true;
+            OnKilled();
+        }
+
+        // Keeps a coroutine waiting while the tween is alive and not complete.
+        public CustomYieldInstruction WaitForCompletion()
+        {
+            return new TweenWait(this);
+        }
+
+        // Captures the start values: called once, when the tween really starts (after its delay, or on its turn in a sequence).
+        protected abstract void Startup();
+
+        // Shows the tween at localTime seconds into one loop; backwards in the odd loops of a Yoyo.
+        protected abstract void Evaluate(float localTime, bool backwards);
+
+        protected virtual void OnKilled()
+        {
+        }
+
+        protected virtual void OnLoopStarted()
+        {
+        }
+
+        // A step of the tween's own clock (a tween that no sequence drives).
+        internal void Tick(float deltaTime)
+        {
+            if (IsTargetGone)
+            {
+                Kill();
+                return;
+            }
+            m_Time += deltaTime;
+            if (m_Time + Epsilon < delay)
+            {
+                return;
+            }
+            if (GoTo(Math.Max(0f, m_Time - delay)) && !isKilled)
+            {
+                Finish();
+            }
+        }
+
+        // Moves the tween to time seconds after its start (its delay excluded); true once it has reached its end.
+        internal bool GoTo(float time)
+        {
+            if (!m_Started)
+            {
+                m_Started = true;
+                Startup();
+            }
+            float full = FullDuration;
+            if (duration <= 0f || time + Epsilon >= full)
+            {
+                int lastLoop = loops < 0 ? 0 : Math.Max(0, loops - 1);
+                EnterLoop(lastLoop);
+                Evaluate(duration, loopType == LoopType.Yoyo && lastLoop % 2 == 1);
+                return true;
+            }
+            int loop = (int)(time / duration);
+            float local = time - loop * duration;
+            EnterLoop(loop);
+            Evaluate(local, loopType == LoopType.Yoyo && loop % 2 == 1);
+            return false;
+        }
+
+        void EnterLoop(int loop)
+        {
+            if (loop != m_Loop)
+            {
+                m_Loop = loop;
+                OnLoopStarted();
+            }
+        }
+
+        // Marks the tween complete, then calls its OnComplete.
+        internal void Finish()
+        {
+            isComplete = true;
+            Call(onComplete);
+        }
+
+        // Calls a callback of the game's; what it throws is logged, as the engine logs what a script throws.
+        internal static void Call(TweenCallback callback)
+        {
+            if (callback == null)
+            {
+                return;
+            }
+            try
+            {
+                callback();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
+        }
+
+        // Lets a sequence play this tween again from its start (the start values stay the captured ones).
+        internal void Rewind()
+        {
+            isComplete = false;
+            m_Loop = 0;
+        }
+    }
+
+    // A tween of one value: startup captures the start, setter shows the eased progress (0 at the start, 1 at the end).
+    public sealed class Tweener : Tween
+    {
+        readonly Action m_Startup;
+        readonly Action<float> m_Setter;
+
+        internal Tweener(object target, float duration, Action startup, Action<float> setter)
+            : base(target, duration)
+        {
+            m_Startup = startup;
+            m_Setter = setter;
+        }
+
+        protected override void Startup()
+        {
+            if (m_Startup != null)
+            {
+                m_Startup();
+            }
+        }
+
+        protected override void Evaluate(float localTime, bool backwards)
+        {
+            float p = duration > 0f ? localTime / duration : 1f;
+            if (backwards)
+            {
+                p = 1f - p;
+            }
+            m_Setter(EaseCurve.Evaluate(ease, p));
+        }
+    }
+
+    internal sealed class TweenWait : CustomYieldInstruction
+    {
+        readonly Tween m_Tween;
+
+        public TweenWait(Tween tween)
+        {
+            m_Tween = tween;
+        }
+
+        public override bool keepWaiting
+        {
+            get { return m_Tween.IsAlive; }
+        }
+    }
+}
