@@ -315,4 +315,37 @@ public class ClassRoomTests : GameTest
         Assert.Equal(popup.m_DragStartSlot[0].position, popup.m_DragItemList[0].position);
         Assert.Equal("", popup.m_Progress.GetComponent<Text>().text);
     }
+
+    [Fact]
+    public void LockedToolAndIconOpenTheShopAndPurchasesUnlockThem()
+    {
+        StartLevel();
+        BaseTool lockedTool = heart.gameObject.AddComponent<BaseTool>();
+        lockedTool.iapShopType = IapPopUp.IapShopType.Full_Level;
+        lockedTool.isLocked = true;
+        RectTransform content = Rect("Content", ui.transform);
+        ui.m_BarContentList = new List<RectTransform> { content };
+        ToolIconButton icon = Rect("Icon", content).gameObject.AddComponent<ToolIconButton>();
+        icon.isLocked = true;
+        bool clicked = false;
+        icon.onClick.AddListener(() => clicked = true);
+        HoldHands();
+        Assert.False(page.STEP_5);
+
+        EngineHost.Tap(icon.gameObject);
+        EngineHost.Tap(heart.gameObject);
+        Assert.Equal(2, Object.FindObjectsOfType<IapPopUp>().Length);
+        IapPopUp.Instance.OnClickBuy(2);
+        Assert.True(lockedTool.isLocked);
+
+        PluginManager.Instance.answerPaid = true;
+        IapPopUp.Instance.OnClickBuy(2);
+        Assert.False(lockedTool.isLocked);
+        Assert.True(icon.isLocked && !clicked);
+        IapPopUp.Instance.OnClickBuy(1);
+        EngineHost.Tap(icon.gameObject);
+        Assert.True(clicked);
+        HoldHands();
+        Assert.True(page.STEP_5);
+    }
 }

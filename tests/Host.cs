@@ -13,7 +13,10 @@ public abstract class GameTest : IDisposable
         EngineHost.Reset();
         BasePageManager.sharedData.Clear();
         UnlockManager.instance.Init();
-        PluginManager.Instance.answerPaid = false;
+        UnlockManager.full_version = "full_version";
+        UnlockManager.all_content = "all_content";
+        UnlockManager.all_level = "all_level";
+        UnlockManager.no_ads = "no_ads";
         RegisterCommonPrefabs();
     }
 

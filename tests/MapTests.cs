@@ -218,4 +218,29 @@ public class MapTests : GameTest
         UnlockManager.instance.SetRateused();
         Assert.Equal(0, Prompts());
     }
+
+    [Fact]
+    public void ShopPurchaseUnlocksNothingUnpaidAndIsRememberedWhenPaid()
+    {
+        VisitedBefore();
+        EngineHost.LoadScene("MapPage");
+        EngineHost.Run(1f);
+        m_View.OpenShop();
+        EngineHost.Run(0.4f);
+        IapPopUp.Instance.OnClickBuy(0);
+        IapPopUp.Instance.OnClickRestore();
+        Assert.False(UnlockManager.instance.IsLevelsUnlocked() || UnlockManager.instance.IsContentsUnlocked());
+
+        PluginManager.Instance.answerPaid = true;
+        IapPopUp.Instance.OnClickBuy(2);
+        Assert.True(UnlockManager.instance.IsLevelsUnlocked());
+        Assert.False(UnlockManager.instance.IsContentsUnlocked());
+        IapPopUp.Instance.Close();
+        EngineHost.Step();
+        Assert.Null(IapPopUp.Instance);
+
+        EngineHost.Reset(Application.persistentDataPath);
+        Assert.True(UnlockManager.instance.IsLevelsUnlocked());
+        Assert.False(UnlockManager.instance.IsPurchased("full_version"));
+    }
 }
