@@ -34,9 +34,14 @@ public class FloorPaintPopupController : BasePopUp
         AudioManager.Instance.PlaySoundEffect(AudioManager.UI_EFFECT_PATH + "button_common");
     }
 
+    // The floor keeps a copy of the painting: the canvas's own texture goes with the popup.
     protected override void OnClose()
     {
-        PartyDecoaManager.Instance.viewController.ShowFloorPaint(bg.color, paintCanvas.canvasTexture);
+        Texture2D canvas = paintCanvas.canvasTexture;
+        Texture2D painting = new Texture2D(canvas.width, canvas.height, TextureFormat.ARGB32, false);
+        painting.SetPixels32(canvas.GetPixels32());
+        painting.Apply();
+        PartyDecoaManager.Instance.viewController.ShowFloorPaint(bg.color, painting);
         base.OnClose();
     }
 }
