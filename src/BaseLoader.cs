@@ -40,7 +40,8 @@ public class BaseLoader : MonoBehaviour
     public static Sprite LoadSprite(string path)
     {
         Sprite sprite;
-        if (!loadedSprite.TryGetValue(path, out sprite))
+        // A page may destroy a picture it was given (the party's swept rubbish): the next visit loads it anew.
+        if (!loadedSprite.TryGetValue(path, out sprite) || sprite == null)
         {
             Texture2D tex = new Texture2D(2, 2);
             tex.name = path;
