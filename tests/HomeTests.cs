@@ -33,9 +33,9 @@ public class HomeTests : GameTest
         Assert.Equal("HomePage", SceneManager.GetActiveScene().name);
 
         EngineHost.Run(2.8f);
-        Assert.NotNull(Loading.current);
+        Assert.True(Loading.current != null);
         EngineHost.Run(0.5f);
-        Assert.Null(Loading.current);
+        Assert.True(Loading.current == null);
     }
 
     [Fact]

@@ -173,7 +173,7 @@ public class MapTests : GameTest
 
         EngineHost.Tap(Button(4, "Lock"));
         EngineHost.Run(2f);
-        Assert.Null(Loading.current);
+        Assert.True(Loading.current == null);
 
         EngineHost.Tap(Button(2, "Active"));
         Assert.True(Shows(2, "Select") && Shows(1, "Active"));
