@@ -11,81 +11,44 @@ namespace DG.Tweening
 
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
         {
-            Vector3 from = default(Vector3);
-            return new Tweener(target, duration,
-                () => from = target.position,
-                p => target.position = Lerp(from, endValue, p));
+            return To(target, duration, () => target.position, v => target.position = v, endValue, Lerp);
         }
 
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration)
         {
-            Vector3 from = default(Vector3);
-            return new Tweener(target, duration,
-                () => from = target.localPosition,
-                p => target.localPosition = Lerp(from, endValue, p));
+            return To(target, duration, () => target.localPosition, v => target.localPosition = v, endValue, Lerp);
         }
 
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration)
         {
-            float from = 0f;
-            return new Tweener(target, duration,
-                () => from = target.localPosition.x,
-                p =>
-                {
-                    Vector3 v = target.localPosition;
-                    target.localPosition = new Vector3(Lerp(from, endValue, p), v.y, v.z);
-                });
+            return To(target, duration, () => target.localPosition.x,
+                x => target.localPosition = new Vector3(x, target.localPosition.y, target.localPosition.z), endValue, Lerp);
         }
 
         // Moves to endValue while jumping numJumps arcs of jumpPower height (world units) on the way.
         public static Tweener DOJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration)
         {
-            Vector3 from = default(Vector3);
-            return new Tweener(target, duration,
-                () => from = target.position,
-                p =>
-                {
-                    Vector3 v = Lerp(from, endValue, p);
-                    target.position = new Vector3(v.x, v.y + JumpHeight(jumpPower, numJumps, p), v.z);
-                });
+            return To(target, duration, () => target.position, v => target.position = v, endValue,
+                (a, b, p) => Lerp(a, b, p) + new Vector3(0f, JumpHeight(jumpPower, numJumps, p), 0f));
         }
 
         // ---- Transform: rotation (Euler angles)
 
         public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
         {
-            Vector3 from = default(Vector3);
-            Vector3 to = endValue;
-            return new Tweener(target, duration,
-                () =>
-                {
-                    from = target.eulerAngles;
-                    to = RotationEnd(from, endValue, mode);
-                },
-                p => target.eulerAngles = RotationAt(from, to, endValue, mode, p));
+            return To(target, duration, () => target.eulerAngles, v => target.eulerAngles = v, endValue, (a, b, p) => RotationAt(a, b, mode, p));
         }
 
         public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
         {
-            Vector3 from = default(Vector3);
-            Vector3 to = endValue;
-            return new Tweener(target, duration,
-                () =>
-                {
-                    from = target.localEulerAngles;
-                    to = RotationEnd(from, endValue, mode);
-                },
-                p => target.localEulerAngles = RotationAt(from, to, endValue, mode, p));
+            return To(target, duration, () => target.localEulerAngles, v => target.localEulerAngles = v, endValue, (a, b, p) => RotationAt(a, b, mode, p));
         }
 
         // ---- Transform: scale
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
         {
-            Vector3 from = default(Vector3);
-            return new Tweener(target, duration,
-                () => from = target.localScale,
-                p => target.localScale = Lerp(from, endValue, p));
+            return To(target, duration, () => target.localScale, v => target.localScale = v, endValue, Lerp);
         }
 
         public static Tweener DOScale(this Transform target, float endValue, float duration)
@@ -95,134 +58,77 @@ namespace DG.Tweening
 
         public static Tweener DOScaleX(this Transform target, float endValue, float duration)
         {
-            float from = 0f;
-            return new Tweener(target, duration,
-                () => from = target.localScale.x,
-                p =>
-                {
-                    Vector3 s = target.localScale;
-                    target.localScale = new Vector3(Lerp(from, endValue, p), s.y, s.z);
-                });
+            return To(target, duration, () => target.localScale.x,
+                x => target.localScale = new Vector3(x, target.localScale.y, target.localScale.z), endValue, Lerp);
         }
 
         public static Tweener DOScaleY(this Transform target, float endValue, float duration)
         {
-            float from = 0f;
-            return new Tweener(target, duration,
-                () => from = target.localScale.y,
-                p =>
-                {
-                    Vector3 s = target.localScale;
-                    target.localScale = new Vector3(s.x, Lerp(from, endValue, p), s.z);
-                });
+            return To(target, duration, () => target.localScale.y,
+                y => target.localScale = new Vector3(target.localScale.x, y, target.localScale.z), endValue, Lerp);
         }
 
         // Shakes the scale by up to strength, vibrato times, fading out, and ends at the scale it started from.
         // (randomness is not used: the shake's direction is random once.)
         public static Tweener DOShakeScale(this Transform target, float duration, float strength = 1f, int vibrato = 10, float randomness = 90f)
         {
-            Vector3 from = default(Vector3);
-            Vector3 direction = default(Vector3);
+            Vector3 direction = new Vector3(UnityEngine.Random.Range(0.5f, 1f), UnityEngine.Random.Range(0.5f, 1f), 0f);
             int shakes = Math.Max(1, vibrato);
-            return new Tweener(target, duration,
-                () =>
-                {
-                    from = target.localScale;
-                    direction = new Vector3(UnityEngine.Random.Range(0.5f, 1f), UnityEngine.Random.Range(0.5f, 1f), 0f);
-                },
-                p =>
-                {
-                    if (p >= 1f)
-                    {
-                        target.localScale = from;
-                        return;
-                    }
-                    float amount = strength * (1f - p) * (float)Math.Sin(2.0 * Math.PI * shakes * p);
-                    target.localScale = new Vector3(from.x + direction.x * amount, from.y + direction.y * amount, from.z + direction.z * amount);
-                });
+            return To(target, duration, () => target.localScale, v => target.localScale = v, Vector3.zero,
+                (from, unused, p) => p >= 1f ? from : from + direction * (strength * (1f - p) * (float)Math.Sin(2.0 * Math.PI * shakes * p)));
         }
 
         // ---- RectTransform: anchored position
 
         public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration)
         {
-            Vector2 from = default(Vector2);
-            return new Tweener(target, duration,
-                () => from = target.anchoredPosition,
-                p => target.anchoredPosition = Lerp(from, endValue, p));
+            return To(target, duration, () => target.anchoredPosition, v => target.anchoredPosition = v, endValue, Lerp);
         }
 
         public static Tweener DOAnchorPosX(this RectTransform target, float endValue, float duration)
         {
-            float from = 0f;
-            return new Tweener(target, duration,
-                () => from = target.anchoredPosition.x,
-                p => target.anchoredPosition = new Vector2(Lerp(from, endValue, p), target.anchoredPosition.y));
+            return To(target, duration, () => target.anchoredPosition.x, x => target.anchoredPosition = new Vector2(x, target.anchoredPosition.y), endValue, Lerp);
         }
 
         public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration)
         {
-            float from = 0f;
-            return new Tweener(target, duration,
-                () => from = target.anchoredPosition.y,
-                p => target.anchoredPosition = new Vector2(target.anchoredPosition.x, Lerp(from, endValue, p)));
+            return To(target, duration, () => target.anchoredPosition.y, y => target.anchoredPosition = new Vector2(target.anchoredPosition.x, y), endValue, Lerp);
         }
 
         // Moves to endValue while jumping numJumps arcs of jumpPower height (UI units) on the way.
         public static Tweener DOJumpAnchorPos(this RectTransform target, Vector2 endValue, float jumpPower, int numJumps, float duration)
         {
-            Vector2 from = default(Vector2);
-            return new Tweener(target, duration,
-                () => from = target.anchoredPosition,
-                p =>
-                {
-                    Vector2 v = Lerp(from, endValue, p);
-                    target.anchoredPosition = new Vector2(v.x, v.y + JumpHeight(jumpPower, numJumps, p));
-                });
+            return To(target, duration, () => target.anchoredPosition, v => target.anchoredPosition = v, endValue,
+                (a, b, p) => Lerp(a, b, p) + new Vector2(0f, JumpHeight(jumpPower, numJumps, p)));
         }
 
         // ---- Colours
 
         public static Tweener DOColor(this Graphic target, Color endValue, float duration)
         {
-            Color from = default(Color);
-            return new Tweener(target, duration,
-                () => from = target.color,
-                p => target.color = Lerp(from, endValue, p));
+            return To(target, duration, () => target.color, c => target.color = c, endValue, Lerp);
         }
 
         public static Tweener DOColor(this SpriteRenderer target, Color endValue, float duration)
         {
-            Color from = default(Color);
-            return new Tweener(target, duration,
-                () => from = target.color,
-                p => target.color = Lerp(from, endValue, p));
+            return To(target, duration, () => target.color, c => target.color = c, endValue, Lerp);
         }
 
         public static Tweener DOFade(this Graphic target, float endValue, float duration)
         {
-            float from = 0f;
-            return new Tweener(target, duration,
-                () => from = target.color.a,
-                p => target.color = WithAlpha(target.color, Lerp(from, endValue, p)));
+            return To(target, duration, () => target.color.a, a => target.color = WithAlpha(target.color, a), endValue, Lerp);
         }
 
         public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration)
         {
-            float from = 0f;
-            return new Tweener(target, duration,
-                () => from = target.color.a,
-                p => target.color = WithAlpha(target.color, Lerp(from, endValue, p)));
+            return To(target, duration, () => target.color.a, a => target.color = WithAlpha(target.color, a), endValue, Lerp);
         }
 
         // ---- Image and Text
 
         public static Tweener DOFillAmount(this Image target, float endValue, float duration)
         {
-            float from = 0f;
-            return new Tweener(target, duration,
-                () => from = target.fillAmount,
-                p => target.fillAmount = Lerp(from, endValue, p));
+            return To(target, duration, () => target.fillAmount, f => target.fillAmount = f, endValue, Lerp);
         }
 
         // Types endValue in progressively, a letter at a time.
@@ -235,6 +141,13 @@ namespace DG.Tweening
                     int count = (int)Math.Round(text.Length * Math.Min(1f, Math.Max(0f, p)));
                     target.text = text.Substring(0, count);
                 });
+        }
+
+        // A tween of one value, from what it is when the tween starts to endValue.
+        static Tweener To<T>(object target, float duration, Func<T> get, Action<T> set, T endValue, Func<T, T, float, T> lerp)
+        {
+            T from = default(T);
+            return new Tweener(target, duration, () => from = get(), p => set(lerp(from, endValue, p)));
         }
 
         // ---- Killing
@@ -283,24 +196,18 @@ namespace DG.Tweening
             return jumpPower * Math.Abs((float)Math.Sin(Math.PI * jumps * p));
         }
 
-        // The angles to turn to: Fast takes the shortest way to each end angle, FastBeyond360 the end angles as given.
-        static Vector3 RotationEnd(Vector3 from, Vector3 to, RotateMode mode)
+        // Fast turns the shortest way to the end angles and ends on them; FastBeyond360 turns through the angles as given.
+        static Vector3 RotationAt(Vector3 from, Vector3 to, RotateMode mode, float p)
         {
             if (mode == RotateMode.FastBeyond360)
             {
+                return Lerp(from, to, p);
+            }
+            if (p >= 1f)
+            {
                 return to;
             }
-            return new Vector3(from.x + ShortestTurn(from.x, to.x), from.y + ShortestTurn(from.y, to.y), from.z + ShortestTurn(from.z, to.z));
-        }
-
-        // Fast ends on the asked angles themselves (not on an equal angle 360 degrees away).
-        static Vector3 RotationAt(Vector3 from, Vector3 to, Vector3 endValue, RotateMode mode, float p)
-        {
-            if (p >= 1f && mode == RotateMode.Fast)
-            {
-                return endValue;
-            }
-            return Lerp(from, to, p);
+            return Lerp(from, new Vector3(from.x + ShortestTurn(from.x, to.x), from.y + ShortestTurn(from.y, to.y), from.z + ShortestTurn(from.z, to.z)), p);
         }
 
         static float ShortestTurn(float from, float to)
