@@ -5,6 +5,8 @@ using DG.Tweening;
 
 public class BasePopUp : BaseLoader
 {
+    const float CLOSE_TIME = 0.3f;
+
     public UnityEvent onCloseEvent = new UnityEvent();
 
     // Instantiates the popup's prefab from Resources and grows it from the given object.
@@ -43,11 +45,13 @@ public class BasePopUp : BaseLoader
     {
     }
 
+    // The popup shrinks away and is destroyed once it is gone (what the popup still plays meanwhile goes on).
     public virtual void Close()
     {
         OnClose();
         onCloseEvent.Invoke();
-        Destroy(gameObject);
+        transform.DOScale(Vector3.zero, CLOSE_TIME).SetEase(Ease.InBack);
+        Destroy(gameObject, CLOSE_TIME);
     }
 
     protected virtual void OnClose()

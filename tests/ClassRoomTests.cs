@@ -237,9 +237,9 @@ public class ClassRoomTests : GameTest
             EngineHost.Run(0.4f);
             Assert.Equal((i + 1) + " / 5", progress.text);
         }
-        Assert.True(popup == null);
         Assert.False(page.STEP_3);
         EngineHost.Run(1.6f);
+        Assert.True(popup == null);
         Assert.True(game.m_Timetable.gameObject.activeSelf);
         Assert.True(page.STEP_3);
     }

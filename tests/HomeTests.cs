@@ -101,7 +101,7 @@ public class HomeTests : GameTest
         Assert.Equal("Reset all progress?", confirm.txtInfo.text);
         Assert.Equal(19, confirm.txtInfo.fontSize);
         confirm.OnClickNo();
-        EngineHost.Step();
+        EngineHost.Run(0.4f);
         Assert.Null(ConfirmPopUpController.instance);
         Assert.Equal(3, UnlockManager.instance.GetUnlockMapLevel());
 

@@ -321,7 +321,7 @@ public class MakeCakeTests : GameTest
         Assert.Equal((Color)Cake.s_CakeCardColorList[5], p.bg.color);
         Assert.Equal("Level_MakeCake/CardTex/wangge_2.png", p.m_CardTex.GetComponent<SpriteRenderer>().sprite.name);
         p.Close();
-        Step();
+        Run(0.4f);
         Assert.True(page.STEP_5);
         Assert.Equal(200, game.m_Cake.m_PlayerPaintSprite.sprite.texture.width);
     }

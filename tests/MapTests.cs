@@ -236,7 +236,7 @@ public class MapTests : GameTest
         Assert.True(UnlockManager.instance.IsLevelsUnlocked());
         Assert.False(UnlockManager.instance.IsContentsUnlocked());
         IapPopUp.Instance.Close();
-        EngineHost.Step();
+        EngineHost.Run(0.4f);
         Assert.Null(IapPopUp.Instance);
 
         EngineHost.Reset(Application.persistentDataPath);
