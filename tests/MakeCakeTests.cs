@@ -360,4 +360,38 @@ public class MakeCakeTests : GameTest
         Run(2.5f);
         Assert.NotNull(FindObjectOfType<PresentPopupController>());
     }
+
+    [Fact]
+    public void LockedLevelOpensTheShopAndGoesBackToTheMapUnlessBought()
+    {
+        RegisterScene("MapPage", () => { });
+        UnlockManager.instance.SetMapLevel(1);
+        LoadScene("MakeCake");
+        Run(1f);
+        Assert.Null(FindObjectOfType<StoryBoardPopup>());
+        IapPopUp.Instance.Close();
+        Run(0.5f);
+        Assert.True(Logged("scene: MapPage"));
+
+        LoadScene("MakeCake");
+        Run(1f);
+        PluginManager.Instance.answerPaid = true;
+        IapPopUp.Instance.OnClickBuy(2);
+        IapPopUp.Instance.Close();
+        Run(0.5f);
+        Assert.NotNull(FindObjectOfType<StoryBoardPopup>());
+    }
+
+    [Fact]
+    public void ContentPurchaseUnlocksTheOpenPopupsStyles()
+    {
+        SelectFruitPopup p = Open<SelectFruitPopup>(2, 1);
+        ToolIconButton style = p.m_SelectStyleRoot[1].gameObject.AddComponent<ToolIconButton>();
+        style.isLocked = true;
+        Tap(style.gameObject);
+        Assert.NotNull(IapPopUp.Instance);
+        PluginManager.Instance.answerPaid = true;
+        IapPopUp.Instance.OnClickBuy(1);
+        Assert.False(style.isLocked);
+    }
 }
