@@ -213,7 +213,6 @@ namespace UnityEngine
         public void SetColor(string property, Color value) { m_Colors[property] = value; }
         public Color GetColor(string property) { return m_Colors.TryGetValue(property, out Color c) ? c : Color.white; }
         public void SetFloat(string property, float value) { m_Floats[property] = value; }
-        public float GetFloat(string property) { return m_Floats.TryGetValue(property, out float f) ? f : 0f; }
     }
 
     // A renderer's own material is copied from the shared one the first time it is asked for, as in Unity.
@@ -274,7 +273,6 @@ namespace UnityEngine
         public bool orthographic = true;
         public float orthographicSize = Screen.height / 200f;
         public RenderTexture targetTexture;
-        public int renderCount;
 
         public static Camera main
         {
@@ -309,8 +307,8 @@ namespace UnityEngine
             return new Vector3((p.x - c.x) * PixelsPerUnit + Screen.width / 2f, (p.y - c.y) * PixelsPerUnit + Screen.height / 2f, p.z - c.z);
         }
 
-        // Nothing is drawn; the render is counted.
-        public void Render() { renderCount++; }
+        // Nothing is drawn.
+        public void Render() { }
     }
 
     public sealed class Animator : Behaviour

@@ -81,20 +81,13 @@ namespace UnityEngine
             return Values.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : defaultValue;
         }
 
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            return Values.TryGetValue(key, out string v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : defaultValue;
-        }
-
         public static string GetString(string key, string defaultValue = "")
         {
             return Values.TryGetValue(key, out string v) ? v : defaultValue;
         }
 
         public static void SetInt(string key, int value) { Values[key] = value.ToString(CultureInfo.InvariantCulture); }
-        public static void SetFloat(string key, float value) { Values[key] = value.ToString(CultureInfo.InvariantCulture); }
         public static void SetString(string key, string value) { Values[key] = value; }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void DeleteKey(string key) { Values.Remove(key); }
 
         public static void Save()
@@ -142,7 +135,6 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; internal set; }
         public static int touchCount { get { return multiTouchEnabled ? s_Touches.Count : Math.Min(1, s_Touches.Count); } }
         public static Touch[] touches { get { return s_Touches.GetRange(0, touchCount).ToArray(); } }
-        public static Touch GetTouch(int index) { return touches[index]; }
         public static bool GetMouseButton(int button) { return button == 0 && s_Touches.Count > 0; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && s_Down; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && s_Up; }
