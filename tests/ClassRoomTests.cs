@@ -53,14 +53,8 @@ public class ClassRoomTests : GameTest
     {
         RectTransform t = Rect("Tool" + n, ui.m_FirstBar, 0f, 400f - 150f * n);
         Add<RectTransform>("Icon", t);
-        UGUIDrag drag = t.gameObject.AddComponent<UGUIDrag>();
-        drag.dragTarget = Add<RectTransform>("DragTarget", t);
-        drag.triggerPos = Node("Trigger", drag.dragTarget);
-        Add<RectTransform>("Icon", drag.dragTarget).gameObject.SetActive(false);
-        CollisionTriggerTool tool = t.gameObject.AddComponent<CollisionTriggerTool>();
-        tool.drager = drag;
-        tool.targetColliders.AddRange(targets);
-        tool.onHover.AddListener(hover);
+        CollisionTriggerTool tool = Tool(t, hover, targets);
+        Add<RectTransform>("Icon", tool.drager.dragTarget).gameObject.SetActive(false);
         return tool;
     }
 

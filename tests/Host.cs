@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
 
@@ -47,6 +49,24 @@ public abstract class GameTest : IDisposable
         box.transform.position = new Vector3(x, y, 0f);
         box.size = Vector2.one * size;
         return box;
+    }
+
+    // A drag tool as the scenes hold one: its drag target, with the trigger point inside, moves with the finger.
+    protected static UGUIDrag Drager(Transform t)
+    {
+        UGUIDrag drag = t.gameObject.AddComponent<UGUIDrag>();
+        drag.dragTarget = Add<RectTransform>("DragTarget", t);
+        drag.triggerPos = Node("Trigger", drag.dragTarget);
+        return drag;
+    }
+
+    protected static CollisionTriggerTool Tool(Transform t, UnityAction<CollisionTriggerTool> hover, IEnumerable<Collider2D> targets)
+    {
+        CollisionTriggerTool tool = t.gameObject.AddComponent<CollisionTriggerTool>();
+        tool.drager = Drager(t);
+        tool.targetColliders.AddRange(targets);
+        tool.onHover.AddListener(hover);
+        return tool;
     }
 
     protected static ParticleSystem Particle(string name, Transform parent = null)

@@ -57,18 +57,6 @@ public class MakeCakeTests : GameTest
         return t;
     }
 
-    static Trigger Tool(Transform t, Hover hover, IEnumerable<Collider2D> targets)
-    {
-        UGUIDrag drag = t.gameObject.AddComponent<UGUIDrag>();
-        drag.dragTarget = Rect("Drag", t);
-        drag.triggerPos = Node("Trigger", drag.dragTarget);
-        Trigger tool = t.gameObject.AddComponent<Trigger>();
-        tool.drager = drag;
-        tool.targetColliders.AddRange(targets);
-        tool.onHover.AddListener(hover);
-        return tool;
-    }
-
     void BuildScene()
     {
         page = Add<MakeCakePageManager>("Page");

@@ -28,21 +28,10 @@ public abstract class PartySpaTest : GameTest
 
     protected static SpriteRenderer Sr(string name, Transform parent) => Add<SpriteRenderer>(name, parent);
 
-    protected static UGUIDrag Drager(string name, Transform parent, float y)
-    {
-        UGUIDrag drag = Node(name, parent, -3f, y).gameObject.AddComponent<UGUIDrag>();
-        drag.dragTarget = Add<RectTransform>("DragTarget", drag.transform);
-        drag.triggerPos = Node("Trigger", drag.dragTarget);
-        return drag;
-    }
+    protected static UGUIDrag Drager(string name, Transform parent, float y) => Drager(Node(name, parent, -3f, y));
 
     protected static CollisionTriggerTool Tool(string name, Transform parent, float y, UnityAction<CollisionTriggerTool> hover, params Collider2D[] targets)
-    {
-        CollisionTriggerTool tool = Drager(name, parent, y).gameObject.AddComponent<CollisionTriggerTool>();
-        tool.targetColliders.AddRange(targets);
-        tool.onHover.AddListener(hover);
-        return tool;
-    }
+        => Tool(Node(name, parent, -3f, y), hover, targets);
 
     protected static void PresentLeadsToTheMap()
     {
