@@ -82,6 +82,7 @@ public class HomeTests : GameTest
 
         Assert.True(Logged("sound: Home/femaleplaybutton") && Logged("sound: UI/button_common"));
         Assert.Equal(1, home.btnPlay.GetComponentInChildren<Particle2DUGUI>().playCount);
+        Assert.True(Loading.current.transform.Find("Screen").gameObject.activeSelf);
         EngineHost.Run(1.1f);
         Assert.Equal("HomePage", SceneManager.GetActiveScene().name);
         EngineHost.Run(0.2f);

@@ -180,8 +180,10 @@ public class MapTests : GameTest
         EngineHost.Run(0.5f);
         Assert.Equal(2, UnlockManager.currentLv);
         Assert.True(m_View.container.localScale.x > 1f);
+        Assert.False(Loading.current.transform.Find("Screen").gameObject.activeSelf);
         EngineHost.Run(1f);
         Assert.Equal("MakeCake", SceneManager.GetActiveScene().name);
+        Assert.True(Loading.current.transform.Find("Screen").gameObject.activeSelf);
     }
 
     [Fact]
