@@ -55,7 +55,7 @@ public class ColorPaletterPopup : BasePopUp
     protected override void OnStart()
     {
         base.OnStart();
-        GamePageManager.gamePageInstance.SetSounds(new string[]{ "Level_MakeCake/perfect", "Level_MakeCake/great", "Level_MakeCake/lovely" }, 2, "bottle_hover_tank");
+        GamePageManager.gamePageInstance.SetSounds(new string[]{ "Level_MakeCake/perfect", "Level_MakeCake/great", "Level_MakeCake/lovely" }, 2, "bottle_start_drag");
 
         m_Bg.sprite = loadedSprite["Level_MakeCake/ColorPalletBg.png"];
     }
@@ -246,6 +246,8 @@ public class ColorPaletterPopup : BasePopUp
 
    public void OnSpoonHover(CollisionTriggerTool tool)
    {
+        tool.SetDragEnable(false);
+        tool.enabled = false;
         StartCoroutine(SpoonAnim());
    }
 

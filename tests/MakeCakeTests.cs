@@ -122,6 +122,7 @@ public class MakeCakeTests : GameTest
     {
         Transform t = Canvas(p.transform);
         p.m_Bg = Add<Image>("Bg", t);
+        p.m_DragBottlesTips = Rect("Tips", t);
         BoxCollider2D[] tank = { Box("Tank", t, 0f, 1.5f, 100f) };
         Add<SpriteRenderer>("Sprite", p.m_TankWater = Node("Water", t));
         p.m_WateImageList = new Sprite[4];
@@ -196,6 +197,18 @@ public class MakeCakeTests : GameTest
         return FindObjectOfType<T>();
     }
 
+    // The palette as its prefab wires it: a bottle picked up lifts its cap; its animation's event runs InitGame.
+    ColorPaletterPopup Palette()
+    {
+        ColorPaletterPopup p = Open<ColorPaletterPopup>(1, 1);
+        foreach (Bottle b in p.m_BottleList.Select(t => t.GetComponent<Bottle>()))
+        {
+            b.GetComponent<Trigger>().onStartDrag.AddListener(_ => b.PlayCapAnim(0));
+        }
+        p.InitGame();
+        return p;
+    }
+
     // Colour 0: the spoon, which blends.
     static void Pour(ColorPaletterPopup p, int color)
     {
@@ -231,8 +244,7 @@ public class MakeCakeTests : GameTest
     [Fact]
     public void BlendedTargetsColourCakeForStep1()
     {
-        ColorPaletterPopup p = Open<ColorPaletterPopup>(1, 1);
-        p.InitGame();
+        ColorPaletterPopup p = Palette();
         Assert.Equal(p.m_SlotList.Select(s => s.position), p.m_BottleList.Select(b => b.position).OrderBy(v => v.x));
         int[] targets = p.m_TargetBottles.Select(b => b.m_CurrentColorIndex).ToArray();
         Pour(p, Enumerable.Range(1, 4).First(c => !targets.Contains(c)));
@@ -240,7 +252,9 @@ public class MakeCakeTests : GameTest
         Pour(p, targets[0]);
         Assert.Equal(0.5f, p.m_TargetBottles[0].m_BodyImage.color.r);
         Pour(p, targets[1]);
+        Assert.Single(log, l => new[] { "perfect", "great", "lovely" }.Any(s => l == "sound: Level_MakeCake/" + s));
         Pour(p, 0);
+        Assert.Single(log, l => l == "sound: Level_MakeCake/blend");
         Assert.True(page.STEP_1);
         Assert.Equal(game.m_CakeColorList[targets[1]], cakes[1].GetComponent<SpriteRenderer>().material.GetColor("_Color"));
     }
@@ -317,8 +331,7 @@ public class MakeCakeTests : GameTest
     [Fact]
     public void MadeCakeIsSavedForTheParty()
     {
-        ColorPaletterPopup p = Open<ColorPaletterPopup>(1, 1);
-        p.InitGame();
+        ColorPaletterPopup p = Palette();
         int color = p.m_TargetBottles[1].m_CurrentColorIndex;
         Pour(p, p.m_TargetBottles[0].m_CurrentColorIndex);
         Pour(p, color);
