@@ -18,8 +18,7 @@ namespace DG.Tweening
 
     public enum LoopType
     {
-        Restart,
-        Yoyo
+        Restart
     }
 
     public enum RotateMode

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace DG.Tweening
 {
-    // Its ease is not used, and its Yoyo loops play as Restart loops (the game loops no sequence).
+    // Its ease and loops are not used (the game eases and loops no sequence).
     public sealed class Sequence : Tween
     {
         sealed class Part
@@ -51,7 +51,7 @@ namespace DG.Tweening
         {
         }
 
-        protected override void Evaluate(float localTime, bool backwards)
+        protected override void Evaluate(float localTime)
         {
             foreach (Part part in m_Parts.ToArray())
             {
@@ -92,18 +92,6 @@ namespace DG.Tweening
                 }
                 part.done = true;
                 t.Finish();
-            }
-        }
-
-        protected override void OnLoopStarted()
-        {
-            foreach (Part part in m_Parts)
-            {
-                part.done = false;
-                if (part.tween != null && !part.tween.isKilled)
-                {
-                    part.tween.Rewind();
-                }
             }
         }
 

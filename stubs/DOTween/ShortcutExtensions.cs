@@ -82,7 +82,7 @@ namespace DG.Tweening
 
         public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration)
         {
-            return To(target, duration, () => target.anchoredPosition, v => target.anchoredPosition = v, endValue, Lerp);
+            return To(target, duration, () => target.anchoredPosition, v => target.anchoredPosition = v, endValue, Vector2.LerpUnclamped);
         }
 
         public static Tweener DOAnchorPosX(this RectTransform target, float endValue, float duration)
@@ -99,7 +99,7 @@ namespace DG.Tweening
         public static Tweener DOJumpAnchorPos(this RectTransform target, Vector2 endValue, float jumpPower, int numJumps, float duration)
         {
             return To(target, duration, () => target.anchoredPosition, v => target.anchoredPosition = v, endValue,
-                (a, b, p) => Lerp(a, b, p) + new Vector2(0f, JumpHeight(jumpPower, numJumps, p)));
+                (a, b, p) => Vector2.LerpUnclamped(a, b, p) + new Vector2(0f, JumpHeight(jumpPower, numJumps, p)));
         }
 
         // ---- Colours
@@ -163,11 +163,6 @@ namespace DG.Tweening
         static float Lerp(float a, float b, float t)
         {
             return a + (b - a) * t;
-        }
-
-        static Vector2 Lerp(Vector2 a, Vector2 b, float t)
-        {
-            return new Vector2(Lerp(a.x, b.x, t), Lerp(a.y, b.y, t));
         }
 
         static Vector3 Lerp(Vector3 a, Vector3 b, float t)

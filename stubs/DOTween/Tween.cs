@@ -13,7 +13,6 @@ namespace DG.Tweening
         internal float duration;
         internal float delay;
         internal int loops = 1;
-        internal LoopType loopType = LoopType.Restart;
         internal Ease ease = Ease.Linear;
         internal TweenCallback onComplete;
         // The sequence that drives this tween, or null when it runs on its own.
@@ -23,7 +22,6 @@ namespace DG.Tweening
 
         float m_Time;
         bool m_Started;
-        int m_Loop;
 
         internal Tween(object target, float duration)
         {
@@ -49,9 +47,9 @@ namespace DG.Tweening
         }
 
         // The tween's length: its loops, without its delay (for a Sequence: its parts, their delays included).
-        public float Duration(bool includeLoops = true)
+        public float Duration()
         {
-            return includeLoops ? FullDuration : duration;
+            return FullDuration;
         }
 
         public void Kill()
@@ -73,14 +71,10 @@ namespace DG.Tweening
         // Captures the start values: called once, when the tween really starts (after its delay, or on its turn in a sequence).
         protected abstract void Startup();
 
-        // Shows the tween at localTime seconds into one loop; backwards in the odd loops of a Yoyo.
-        protected abstract void Evaluate(float localTime, bool backwards);
+        // Shows the tween at localTime seconds into one loop.
+        protected abstract void Evaluate(float localTime);
 
         protected virtual void OnKilled()
-        {
-        }
-
-        protected virtual void OnLoopStarted()
         {
         }
 
@@ -111,28 +105,13 @@ namespace DG.Tweening
                 m_Started = true;
                 Startup();
             }
-            float full = FullDuration;
-            if (duration <= 0f || time + Epsilon >= full)
+            if (duration <= 0f || time + Epsilon >= FullDuration)
             {
-                int lastLoop = loops < 0 ? 0 : Math.Max(0, loops - 1);
-                EnterLoop(lastLoop);
-                Evaluate(duration, loopType == LoopType.Yoyo && lastLoop % 2 == 1);
+                Evaluate(duration);
                 return true;
             }
-            int loop = (int)(time / duration);
-            float local = time - loop * duration;
-            EnterLoop(loop);
-            Evaluate(local, loopType == LoopType.Yoyo && loop % 2 == 1);
+            Evaluate(time % duration);
             return false;
-        }
-
-        void EnterLoop(int loop)
-        {
-            if (loop != m_Loop)
-            {
-                m_Loop = loop;
-                OnLoopStarted();
-            }
         }
 
         // Marks the tween complete, then calls its OnComplete.
@@ -158,13 +137,6 @@ namespace DG.Tweening
                 Debug.LogException(e);
             }
         }
-
-        // Lets a sequence play this tween again from its start (the start values stay the captured ones).
-        internal void Rewind()
-        {
-            isComplete = false;
-            m_Loop = 0;
-        }
     }
 
     // A tween of one value: startup captures the start, setter shows the eased progress (0 at the start, 1 at the end).
@@ -188,13 +160,9 @@ namespace DG.Tweening
             }
         }
 
-        protected override void Evaluate(float localTime, bool backwards)
+        protected override void Evaluate(float localTime)
         {
             float p = duration > 0f ? localTime / duration : 1f;
-            if (backwards)
-            {
-                p = 1f - p;
-            }
             m_Setter(EaseCurve.Evaluate(ease, p));
         }
     }

@@ -15,7 +15,6 @@ namespace DG.Tweening
         public static T SetLoops<T>(this T t, int loops, LoopType loopType = LoopType.Restart) where T : Tween
         {
             t.loops = loops < 0 ? -1 : Math.Max(1, loops);
-            t.loopType = loopType;
             return t;
         }
 

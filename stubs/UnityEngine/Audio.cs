@@ -18,16 +18,10 @@ namespace UnityEngine
         public float volume = 1f;
         public bool loop;
         public readonly List<AudioClip> played = new List<AudioClip>();
-        public bool isPlaying { get; private set; }
-
-        public void Play()
-        {
-            isPlaying = clip != null;
-            Played(clip);
-        }
+        public void Play() { Played(clip); }
 
         public void PlayOneShot(AudioClip oneShot, float volumeScale = 1f) { Played(oneShot); }
-        public void Stop() { isPlaying = false; }
+        public void Stop() { }
 
         void Played(AudioClip c)
         {

@@ -225,14 +225,14 @@ namespace UnityEngine
         public static void Press(Vector2 screen)
         {
             Input.s_Touches.Clear();
-            Input.s_Touches.Add(new Touch { position = screen, phase = TouchPhase.Began });
+            Input.s_Touches.Add(new Touch { position = screen });
             Input.mousePosition = screen;
             Input.s_Down = true;
         }
 
         public static void Move(Vector2 screen)
         {
-            Input.s_Touches[0] = new Touch { position = screen, phase = TouchPhase.Moved };
+            Input.s_Touches[0] = new Touch { position = screen };
             Input.mousePosition = screen;
         }
 
@@ -248,7 +248,7 @@ namespace UnityEngine
             Input.s_Touches.Clear();
             for (int i = 0; i < screen.Length; i++)
             {
-                Input.s_Touches.Add(new Touch { fingerId = i, position = screen[i], phase = TouchPhase.Moved });
+                Input.s_Touches.Add(new Touch { position = screen[i] });
             }
             Input.mousePosition = screen.Length > 0 ? screen[0] : Input.mousePosition;
             Step();
@@ -258,7 +258,7 @@ namespace UnityEngine
         public static void Tap(GameObject target)
         {
             Vector2 screen = ScreenOf(target);
-            PointerEventData data = new PointerEventData { position = screen, pressPosition = screen };
+            PointerEventData data = new PointerEventData { position = screen };
             Press(screen);
             Deliver<IPointerDownHandler>(target, h => h.OnPointerDown(data));
             Step();
@@ -272,7 +272,7 @@ namespace UnityEngine
         public static void Drag(GameObject target, float holdSeconds, params Vector3[] worldPath)
         {
             Vector2 screen = target != null ? ScreenOf(target) : (Vector2)Camera.main.WorldToScreenPoint(worldPath[0]);
-            PointerEventData data = new PointerEventData { position = screen, pressPosition = screen };
+            PointerEventData data = new PointerEventData { position = screen };
             Press(screen);
             Deliver<IPointerDownHandler>(target, h => h.OnPointerDown(data));
             Step();
@@ -284,7 +284,6 @@ namespace UnityEngine
                 for (int i = 1; i <= FramesPerDragStep; i++)
                 {
                     Vector2 next = Vector2.Lerp(from, to, i / (float)FramesPerDragStep);
-                    data.delta = next - data.position;
                     data.position = next;
                     Move(next);
                     Deliver<IDragHandler>(target, h => h.OnDrag(data));

@@ -4,7 +4,6 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Vector2 offset;
 
         public virtual bool OverlapPoint(Vector2 point) { return false; }
     }
@@ -15,7 +14,7 @@ namespace UnityEngine
 
         public override bool OverlapPoint(Vector2 point)
         {
-            Vector3 local = transform.InverseTransformPoint(new Vector3(point.x, point.y, transform.position.z)) - (Vector3)offset;
+            Vector3 local = transform.InverseTransformPoint(new Vector3(point.x, point.y, transform.position.z));
             return Mathf.Abs(local.x) <= size.x / 2f && Mathf.Abs(local.y) <= size.y / 2f;
         }
     }

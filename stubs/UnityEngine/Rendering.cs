@@ -11,8 +11,7 @@ namespace UnityEngine
 {
     public enum TextureFormat
     {
-        ARGB32,
-        RGBA32
+        ARGB32
     }
 
     public class Texture : Object
@@ -45,7 +44,6 @@ namespace UnityEngine
         public Color32[] GetPixels32() { return (Color32[])m_Pixels.Clone(); }
         public void SetPixels32(Color32[] pixels) { pixels.CopyTo(m_Pixels, 0); }
         public Color GetPixel(int x, int y) { return m_Pixels[Mathf.RoundToInt(Mathf.Clamp(y, 0, height - 1)) * width + Mathf.RoundToInt(Mathf.Clamp(x, 0, width - 1))]; }
-        public void SetPixel(int x, int y, Color color) { m_Pixels[y * width + x] = color; }
         public void Apply() { }
 
         // Reads the picture's size; the pixels are not decoded (they read as opaque white).
@@ -175,13 +173,10 @@ namespace UnityEngine
     public sealed class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture.name };
+            return new Sprite { texture = texture, name = texture.name };
         }
     }
 
@@ -218,7 +213,6 @@ namespace UnityEngine
     // A renderer's own material is copied from the shared one the first time it is asked for, as in Unity.
     public class Renderer : Component
     {
-        public bool enabled = true;
         public string sortingLayerName = "Default";
         public int sortingOrder;
         public Material sharedMaterial;
@@ -270,7 +264,6 @@ namespace UnityEngine
 
     public sealed class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = Screen.height / 200f;
         public RenderTexture targetTexture;
 
@@ -326,14 +319,8 @@ namespace UnityEngine
     {
         public Color startColor = Color.white;
         public int playCount;
-        public bool isPlaying { get; private set; }
 
-        public void Play()
-        {
-            playCount++;
-            isPlaying = true;
-        }
-
-        public void Stop() { isPlaying = false; }
+        public void Play() { playCount++; }
+        public void Stop() { }
     }
 }

@@ -17,7 +17,6 @@ namespace UnityEngine
     public enum RuntimePlatform
     {
         LinuxPlayer,
-        IPhonePlayer,
         Android
     }
 
@@ -104,23 +103,12 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None,
         Escape
-    }
-
-    public enum TouchPhase
-    {
-        Began,
-        Moved,
-        Stationary,
-        Ended
     }
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
-        public TouchPhase phase;
     }
 
     // Touches and the mouse as the host sets them; the mouse follows the first touch, as on a device.
@@ -145,12 +133,6 @@ namespace UnityEngine
             s_Down = false;
             s_Up = false;
             s_KeysDown.Clear();
-            for (int i = 0; i < s_Touches.Count; i++)
-            {
-                Touch t = s_Touches[i];
-                t.phase = TouchPhase.Stationary;
-                s_Touches[i] = t;
-            }
         }
     }
 

@@ -8,7 +8,6 @@ namespace UnityEngine.UI
     {
         public Color color = Color.white;
         public bool raycastTarget = true;
-        public Material material;
 
         public RectTransform rectTransform { get { return transform as RectTransform; } }
     }
@@ -18,10 +17,7 @@ namespace UnityEngine.UI
         public enum FillMethod
         {
             Horizontal,
-            Vertical,
-            Radial90,
-            Radial180,
-            Radial360
+            Vertical
         }
 
         public enum OriginHorizontal
@@ -32,8 +28,7 @@ namespace UnityEngine.UI
 
         public enum OriginVertical
         {
-            Bottom,
-            Top
+            Bottom
         }
 
         public Sprite sprite;
