@@ -17,7 +17,7 @@ public class FoamTool : MonoBehaviour
     float m_Travel;
 
     // The foam there now: the active objects under foamRoot.
-    public int foamCount
+    int foamCount
     {
         get
         {

@@ -25,12 +25,9 @@ public class SpaPageManager : GamePageManager
         uiController.StartCoroutine(uiController.ShowUI());
     }
 
-    public void CheckLevelComplete(bool showChangeAnim = true)
+    public void CheckLevelComplete()
     {
-        if (showChangeAnim)
-        {
-            uiController.ShowProgressChangeAnim();
-        }
+        uiController.ShowProgressChangeAnim();
 
         if (STEP_1 && STEP_2 && STEP_3 && STEP_4 && STEP_5)
         {

@@ -125,7 +125,7 @@ public class UnlockManager
     #endregion
 
     #region purchases
-    public bool IsPurchased(string productId)
+    bool IsPurchased(string productId)
     {
         return PlayerPrefs.GetInt("iap_" + productId, 0) == 1;
     }

@@ -243,6 +243,6 @@ public class MapTests : GameTest
 
         EngineHost.Reset(Application.persistentDataPath);
         Assert.True(UnlockManager.instance.IsLevelsUnlocked());
-        Assert.False(UnlockManager.instance.IsPurchased("full_version"));
+        Assert.False(UnlockManager.instance.IsContentsUnlocked());
     }
 }

@@ -379,14 +379,15 @@ public class SpaTests : PartySpaTest
     {
         StartLevel();
         Vector3[] scrub = { new Vector3(0.35f, 1f), new Vector3(1.55f, 1f), new Vector3(0.35f, 2f), new Vector3(1.55f, 2f) };
+        int Foams() => v.foamTool.foamRoot.Cast<Transform>().Count(t => t.gameObject.activeSelf);
         Drag(foamer.gameObject, 0.1f, scrub);
-        Equal(8, v.foamTool.foamCount);
+        Equal(8, Foams());
         Run(0.4f);
         True(rinser.gameObject.activeSelf && !foamer.gameObject.activeSelf);
         False(page.STEP_5);
         Drag(rinser.gameObject, 0.1f, scrub);
         Run(0.4f);
-        Equal(0, v.foamTool.foamCount);
+        Equal(0, Foams());
         True(page.STEP_5);
     }
 
