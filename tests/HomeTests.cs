@@ -148,6 +148,7 @@ public class HomeTests : GameTest
         ConfirmPopUpController.instance.OnClickNo();
         Assert.False(EngineHost.quitRequested);
 
+        EngineHost.Run(0.4f);
         EngineHost.PressKey(KeyCode.Escape);
         EngineHost.PressKey(KeyCode.Escape);
         ConfirmPopUpController.instance.OnClickYes();
