@@ -31,7 +31,7 @@ namespace DG.Tweening
             }
             t.owner = this;
             m_Parts.Add(new Part { start = duration, tween = t });
-            duration += t.delay + t.FullDuration;
+            duration += t.delay + t.Duration();
             return this;
         }
 

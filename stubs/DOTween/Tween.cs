@@ -40,16 +40,11 @@ namespace DG.Tweening
             get { return target is UnityEngine.Object o && !o; }
         }
 
-        // Seconds of all the loops (its delay not included); infinite loops give infinity.
-        internal float FullDuration
-        {
-            get { return loops < 0 ? float.PositiveInfinity : duration * loops; }
-        }
-
-        // The tween's length: its loops, without its delay (for a Sequence: its parts, their delays included).
+        // The tween's length: its loops, without its delay (for a Sequence: its parts, their delays included);
+        // infinite loops give infinity.
         public float Duration()
         {
-            return FullDuration;
+            return loops < 0 ? float.PositiveInfinity : duration * loops;
         }
 
         public void Kill()
@@ -105,7 +100,7 @@ namespace DG.Tweening
                 m_Started = true;
                 Startup();
             }
-            if (duration <= 0f || time + Epsilon >= FullDuration)
+            if (duration <= 0f || time + Epsilon >= Duration())
             {
                 Evaluate(duration);
                 return true;
