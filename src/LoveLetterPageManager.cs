@@ -63,7 +63,7 @@ public class LoveLetterPageManager : MonoBehaviour
 
         enabled = false;
         m_CurrentPage++;
-        if (m_CurrentPage >= m_PageAnimList.Length - 1)
+        if (m_CurrentPage >= m_PageAnimList.Length)
         {
             if (!m_PageIsFinish)
             {

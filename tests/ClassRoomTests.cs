@@ -248,7 +248,11 @@ public class ClassRoomTests : GameTest
         letter.OnPointerClick();
         EngineHost.Run(9.6f);
         Assert.Equal(new[] { "Page1", "Page2", "Page3" }, game.m_AnimatorLoveLetter.played);
+        EngineHost.Run(1.6f);
+        letter.OnPointerClick();
+        Assert.Equal(new[] { "Page1", "Page2", "Page3", "Close" }, game.m_AnimatorLoveLetter.played);
         Assert.False(page.STEP_4);
+        EngineHost.Run(1.6f);
         letter.OnPointerClick();
         EngineHost.Run(0.2f);
         Assert.False(letter.gameObject.activeSelf);
