@@ -53,6 +53,10 @@ public class LoveLetterPageManager : MonoBehaviour
 
     public void OnPointerClick()
     {
+        if (!enabled)
+        {
+            return;
+        }
         AudioManager.Instance.PlaySoundEffect(AudioManager.UI_EFFECT_PATH + "button_common");
         FlipPage();
     }
