@@ -83,7 +83,7 @@ public class Bottle : MonoBehaviour
         yield return new WaitForSeconds(0.4f);
         m_BottleWaterImage.fillMethod = Image.FillMethod.Vertical;
         m_BottleWaterImage.fillOrigin = (int)Image.OriginVertical.Bottom;
-        m_BottleWaterImage.DOFillAmount(1, 0.4f).WaitForCompletion();
+        yield return m_BottleWaterImage.DOFillAmount(1, 0.4f).WaitForCompletion();
 
         if (m_ColorPaletter.IsComplete() && m_ColorPaletter.m_is_complete == false)
         {
