@@ -48,10 +48,10 @@ public class SelectFruitPopup : BasePopUp
         Debug.Log("Selectfp ss");
         for (int i = 0; i < m_SelectStyleRoot.Count; i++)
         {
-            Transform temp = m_SelectStyleRoot[selectIndex].GetChild(0);
+            Transform temp = m_SelectStyleRoot[i].GetChild(0);
             if (temp != null)
             {
-                m_CakeList.Add(m_SelectStyleRoot[selectIndex].GetChild(0).GetComponent<RectTransform>());
+                m_CakeList.Add(m_SelectStyleRoot[i].GetChild(0).GetComponent<RectTransform>());
             }
         }
         m_CakeList[selectIndex].SetParent(m_CakePlate.transform);
