@@ -43,14 +43,16 @@ public class ClassRoomPageManager : GamePageManager
         AudioManager.Instance.PlayMusic(AudioManager.UI_EFFECT_PATH + "Type", 1, true, true);
         tempText.DOText("A year ago......", 2).SetDelay(0.2f).OnComplete(() =>
         {
-            m_BeginText.Find("Bg").GetComponent<Image>().DOFade(0, 0.5f).WaitForCompletion();
-            tempText.gameObject.SetActive(false);
-            AudioManager.Instance.StopMusicByPath(AudioManager.UI_EFFECT_PATH + "Type");
-            StoryBoardPopup.ShowStoyBoard(
-			"Level_ClassRoom/storyboard.png",
-			"storyboard/storyBoard_1.png",
-			"Level_ClassRoom/lv1story", 6.8f).onCloseEvent.AddListener(()=> {
-                StartGame();
+            m_BeginText.Find("Bg").GetComponent<Image>().DOFade(0, 0.5f).OnComplete(() =>
+            {
+                tempText.gameObject.SetActive(false);
+                AudioManager.Instance.StopMusicByPath(AudioManager.UI_EFFECT_PATH + "Type");
+                StoryBoardPopup.ShowStoyBoard(
+				"Level_ClassRoom/storyboard.png",
+				"storyboard/storyBoard_1.png",
+				"Level_ClassRoom/lv1story", 6.8f).onCloseEvent.AddListener(()=> {
+                    StartGame();
+                });
             });
         });
     }
