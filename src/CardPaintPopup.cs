@@ -334,6 +334,7 @@ public class CardPaintPopup : BasePopUp
         m_ScreenTexture.Apply();
         RenderTexture.active = null;
         temp.Release();
+        Destroy(temp);
         Destroy(screenShotCamera.gameObject);
         QualitySettings.antiAliasing = oldAntiLevel;
 
