@@ -67,6 +67,10 @@ public class RenderTexturePainter : MonoBehaviour
         GetPixelSize(out m_Width, out m_Height);
         if (m_CanvasTexture == null || m_CanvasTexture.width != m_Width || m_CanvasTexture.height != m_Height)
         {
+            if (m_CanvasTexture != null)
+            {
+                Destroy(m_CanvasTexture);
+            }
             m_CanvasTexture = new Texture2D(m_Width, m_Height, TextureFormat.ARGB32, false);
             m_CanvasTexture.name = name + "_Canvas";
         }
