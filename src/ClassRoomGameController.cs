@@ -98,13 +98,13 @@ public class ClassRoomGameController : BaseView
         ZoomIn(1.2f, new Vector3(-0.5f, 0.3f, 0f), 0.5f);
         tool.enabled = false;
         tool.HideDraggingTip();
-        StartCoroutine(PlayHeartJampToHand(tool));
+        StartCoroutine(PlayHeartJumpToHand(tool));
         m_AnimatorBella.Play("qianshou");
         m_AnimatorSpencer.Play("qianshou");
         AudioManager.Instance.PlaySoundEffect("Level_ClassRoom/holdinghands");
     }
 
-    public IEnumerator PlayHeartJampToHand(CollisionTriggerTool tool)
+    public IEnumerator PlayHeartJumpToHand(CollisionTriggerTool tool)
     {
         Transform col = tool.currentCollider.transform;
         tool.drager.dragTarget.DOJump(col.GetChild(0).position - new Vector3(0.45f, 0f, 0f), 1.5f, 1, 0.5f);
@@ -135,7 +135,7 @@ public class ClassRoomGameController : BaseView
         Transform col = tool.currentCollider.transform;
         Transform target = tool.drager.dragTarget;
         target.GetComponentInChildren<ParticleSystem>().Play();
-        Vector3 offset = tool.drager.orginToTriggerOffset;
+        Vector3 offset = tool.drager.originToTriggerOffset;
         Sequence seq = DOTween.Sequence();
         seq.Append(target.DOMove(col.position + offset + new Vector3(-0.15f, 0f, 0f), 0.2f));
         seq.AppendCallback(delegate ()
@@ -300,11 +300,11 @@ public class ClassRoomGameController : BaseView
     // Start the time table animation
     public void PlayTimetableComeout()
     {
-        StartCoroutine(PlayTimetbaleComoutAnim());
+        StartCoroutine(PlayTimetableComeoutAnim());
     }
 
     // show the time table
-    public IEnumerator PlayTimetbaleComoutAnim()
+    public IEnumerator PlayTimetableComeoutAnim()
     {
         yield return new WaitForSeconds(1.5f);
         m_Timetable.gameObject.SetActive(true);
@@ -328,7 +328,7 @@ public class ClassRoomGameController : BaseView
         yield return new WaitForSeconds(2.7f);
         m_AnimatorLoveLetter.gameObject.SetActive(true);
         m_LetterPageManager.enabled = true;
-        m_LetterPageManager.OpenFristPage();
+        m_LetterPageManager.OpenFirstPage();
         while(!m_LetterPageManager.m_PageIsFinish)
         {
             yield return new WaitForSeconds(0.1f);

@@ -47,7 +47,7 @@ public class ClassRoomPageManager : GamePageManager
             {
                 tempText.gameObject.SetActive(false);
                 AudioManager.Instance.StopMusicByPath(AudioManager.UI_EFFECT_PATH + "Type");
-                StoryBoardPopup.ShowStoyBoard(
+                StoryBoardPopup.ShowStoryBoard(
 				"Level_ClassRoom/storyboard.png",
 				"storyboard/storyBoard_1.png",
 				"Level_ClassRoom/lv1story", 6.8f).onCloseEvent.AddListener(()=> {

@@ -39,7 +39,7 @@ public class LoveLetterPageManager : MonoBehaviour
         }
     }
 
-    public void OpenFristPage()
+    public void OpenFirstPage()
     {
         m_CurrentPage = 0;
         m_PageIsFinish = false;

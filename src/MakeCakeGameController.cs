@@ -156,7 +156,7 @@ public class MakeCakeGameController : BaseView
             s_CurrentSelectCakeIndex = -1;
             Debug.LogError("OnTool2Hover error in MakeCakeGameController");
         }
-        StartCoroutine(PlayFruitJampToCakeAnim(tool));
+        StartCoroutine(PlayFruitJumpToCakeAnim(tool));
     }
 
     public void OnTool3Hover(CollisionTriggerTool tool)
@@ -223,10 +223,10 @@ public class MakeCakeGameController : BaseView
         tool.SetDragEnable(false);
         tool.enabled = false;
         tool.HideDraggingTip();
-        StartCoroutine(PlayCardJampToCakeAnim(tool));
+        StartCoroutine(PlayCardJumpToCakeAnim(tool));
     }
 
-    public IEnumerator PlayCardJampToCakeAnim(CollisionTriggerTool tool)
+    public IEnumerator PlayCardJumpToCakeAnim(CollisionTriggerTool tool)
     {
         var col = tool.currentCollider.transform;
         tool.drager.dragTarget.DOJump(col.GetChild(0).position, 1.5f, 1, .5f);
@@ -239,7 +239,7 @@ public class MakeCakeGameController : BaseView
         tool.enabled = true;
     }
 
-    public IEnumerator PlayFruitJampToCakeAnim(CollisionTriggerTool tool)
+    public IEnumerator PlayFruitJumpToCakeAnim(CollisionTriggerTool tool)
     {
         var col = tool.currentCollider.transform;
         tool.drager.dragTarget.DOJump(col.GetChild(0).position, 1.5f, 1, .5f);
@@ -382,10 +382,10 @@ public class MakeCakeGameController : BaseView
 
     public void CakeChangeColor(int type, int index)
     {
-        StartCoroutine(PlayCakeCakeInfoEffect(type, index));
+        StartCoroutine(PlayCakeInfoEffect(type, index));
     }
 
-    public IEnumerator PlayCakeCakeInfoEffect(int type, int index)
+    public IEnumerator PlayCakeInfoEffect(int type, int index)
     {
         yield return new WaitForSeconds(0.2f);
         m_Cake.transform.Find("L" + (s_CurrentSelectCakeIndex + 1) + "/Particle").GetComponent<ParticleSystem>().Play();
@@ -447,7 +447,7 @@ public class MakeCakeGameController : BaseView
         {
             slot = m_TopBufferRoot.Find("One/Slot");
             var topBuffer = Cake.CreateTopBuffer(slot, icon);
-            StartCoroutine(StartTopBufferFlayAnimOne(topBuffer, true));
+            StartCoroutine(StartTopBufferFlyAnimOne(topBuffer, true));
         }
         else
         {
@@ -457,13 +457,13 @@ public class MakeCakeGameController : BaseView
                 slot = root.GetChild(i);
                 var topBuffer = Cake.CreateTopBuffer(slot, icon);
                 topBuffer.position = defaultPos;
-                StartCoroutine(StartTopBufferFlayAnimThree(topBuffer, i == 0));
+                StartCoroutine(StartTopBufferFlyAnimThree(topBuffer, i == 0));
             }
         }
 
     }
 
-    public IEnumerator StartTopBufferFlayAnimOne(Transform topBuffer, bool needClear)
+    public IEnumerator StartTopBufferFlyAnimOne(Transform topBuffer, bool needClear)
     {
         topBuffer.DOLocalMove(Vector3.zero, 0.5f);
         yield return topBuffer.DOScale(new Vector3(2, 2, 1), 0.5f).WaitForCompletion();
@@ -481,7 +481,7 @@ public class MakeCakeGameController : BaseView
 
     }
 
-    public IEnumerator StartTopBufferFlayAnimThree(Transform topBuffer, bool needClear)
+    public IEnumerator StartTopBufferFlyAnimThree(Transform topBuffer, bool needClear)
     {
         topBuffer.DOLocalMove(Vector3.zero, 0.5f);
         yield return topBuffer.DOScale(new Vector3(0.8f, 0.8f, 1), 0.5f).WaitForCompletion();

@@ -13,7 +13,7 @@ public class MakeCakePageManager : GamePageManager
     public MakeCakeGameController m_GameController;
     public MakeCakeStoryController m_StoryController;
 
-    private bool m_LevelisComplete;
+    private bool m_LevelIsComplete;
 
     void Awake()
     {
@@ -35,7 +35,7 @@ public class MakeCakePageManager : GamePageManager
     {
         ShowSceneLock(UnlockManager.LEVEL_NAME_LIST[UnlockManager.LEVEL_MAKECAKE], () =>
         {
-            StoryBoardPopup.ShowStoyBoard("Level_MakeCake/storyboard.png", "storyboard/storyBoard_2.png", "Level_MakeCake/lv2story", 6.8f).onCloseEvent.AddListener(() =>
+            StoryBoardPopup.ShowStoryBoard("Level_MakeCake/storyboard.png", "storyboard/storyBoard_2.png", "Level_MakeCake/lv2story", 6.8f).onCloseEvent.AddListener(() =>
             {
                 StartGame();
             });
@@ -68,10 +68,10 @@ public class MakeCakePageManager : GamePageManager
         {
             m_UiController.ShowProgressChangeAnim();
         }
-        if (STEP_1 && STEP_2 && STEP_3 && STEP_4 && STEP_5 && !m_LevelisComplete)
+        if (STEP_1 && STEP_2 && STEP_3 && STEP_4 && STEP_5 && !m_LevelIsComplete)
         {
             ShowLevelCompleteButton();
-            m_LevelisComplete = true;
+            m_LevelIsComplete = true;
         }
     }
 

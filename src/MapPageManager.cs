@@ -46,14 +46,14 @@ public class MapPageManager : GamePageManager
         }
 
 
-        if (UnlockManager.instance.IsFristEnterLevel1())
+        if (UnlockManager.instance.IsFirstEnterLevel1())
         {
-            StartCoroutine(viewController.PlayFristEnterAnim());
-            UnlockManager.instance.SetFristEnterLevel1(1);
+            StartCoroutine(viewController.PlayFirstEnterAnim());
+            UnlockManager.instance.SetFirstEnterLevel1(1);
         }
-        else if (UnlockManager.instance.IsFristFinishLevel4())
+        else if (UnlockManager.instance.IsFirstFinishLevel4())
         {
-            StartCoroutine(viewController.PlayFristFinishLevel4Anim());
+            StartCoroutine(viewController.PlayFirstFinishLevel4Anim());
         }
         else if (UnlockManager.instance.IsFinishLevel5())
         {

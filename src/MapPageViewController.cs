@@ -75,7 +75,7 @@ public class MapPageViewController : MonoBehaviour
             SetLevelButtonState(m_CurrentUnlockMap, LEVEL_BUTTON_STATE_SELECT);
 			SetLevelButtonState(UnlockManager.currentLv, LEVEL_BUTTON_STATE_ACTIVE);
 			UnlockManager.currentLv			= m_CurrentUnlockMap;
-			UnlockManager.instance.SaveCurrentlv();
+			UnlockManager.instance.SaveCurrentLv();
 
 			MapPageManager.Instance.togetherParticle.transform.position 		= levelButton.GetChild(0).position;
 			MapPageManager.Instance.togetherParticle.Play();
@@ -167,7 +167,7 @@ public class MapPageViewController : MonoBehaviour
         if(m_NextLv <= UnlockManager.LEVEL_NAME_LIST.Length)
             scenceName      = UnlockManager.LEVEL_NAME_LIST[m_NextLv - 1];
         UnlockManager.currentLv = m_NextLv;
-        UnlockManager.instance.SaveCurrentlv();
+        UnlockManager.instance.SaveCurrentLv();
 
         Transform levelButton = m_LevelButtonRoot.Find("L" + m_NextLv);
         ZoomIn(1.6f, levelButton.position * -1f, 1.2f * 10f);
@@ -249,7 +249,7 @@ public class MapPageViewController : MonoBehaviour
         m_LightMask.gameObject.SetActive(false);
     }
 
-    public IEnumerator PlayFristEnterAnim() {
+    public IEnumerator PlayFirstEnterAnim() {
         m_SceneMask.GetComponent<Animator>().Play("FeadOut");
 
         m_Bella.Play("map1");
@@ -287,7 +287,7 @@ public class MapPageViewController : MonoBehaviour
         ShowAllUIObject();
     }
 
-    public IEnumerator PlayFristFinishLevel4Anim() {
+    public IEnumerator PlayFirstFinishLevel4Anim() {
         m_LightMask.gameObject.SetActive(false);
         m_SceneMask.GetComponent<Animator>().Play("FeadOut");
 
@@ -331,7 +331,7 @@ public class MapPageViewController : MonoBehaviour
         StartCoroutine(MapPageManager.Instance.uiController.ShowUI());
         
         int complateCount = UnlockManager.instance.GetLvCompleteCount();
-        if(complateCount>0 && complateCount % 3 == 0 && !UnlockManager.instance.GetRateused())
+        if(complateCount>0 && complateCount % 3 == 0 && !UnlockManager.instance.GetRateUsed())
         {  
             BasePopUp.Show<RateUsPopUp>("RateUsPopUp");
         }

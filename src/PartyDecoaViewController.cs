@@ -189,7 +189,7 @@ public class PartyDecoaViewController : BaseView
         tool.enabled = false;
         tool.SetDragEnable(false);
 
-        Vector3 offset = tool.drager.orginToTriggerOffset;
+        Vector3 offset = tool.drager.originToTriggerOffset;
         Transform target = tool.drager.dragTarget;
 
         Sequence sequence = DOTween.Sequence();

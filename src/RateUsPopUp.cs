@@ -6,7 +6,7 @@ public class RateUsPopUp : BasePopUp
 
     public void OnClickRate()
     {
-        UnlockManager.instance.SetRateused();
+        UnlockManager.instance.SetRateUsed();
         Application.OpenURL(rateUrl);
         Close();
     }

@@ -44,7 +44,7 @@ public class SelectBufferPopup : SelectFruitPopup
         if (m_RightChooseCount >= 5)
         {
             Close();
-            StartCoroutine(MakeCakeGameController.Instance.PlayCakeCakeInfoEffect(2, m_CurrentChooseStyle));
+            StartCoroutine(MakeCakeGameController.Instance.PlayCakeInfoEffect(2, m_CurrentChooseStyle));
             if (!MakeCakePageManager.Instance.STEP_3)
             {
                 MakeCakePageManager.Instance.STEP_3 = true;

@@ -140,7 +140,7 @@ public class SelectFruitPopup : BasePopUp
         if (m_RightChooseCount >= 5)
         {
             Close();
-            StartCoroutine(MakeCakeGameController.Instance.PlayCakeCakeInfoEffect(1, m_CurrentChooseStyle));
+            StartCoroutine(MakeCakeGameController.Instance.PlayCakeInfoEffect(1, m_CurrentChooseStyle));
             if (!MakeCakePageManager.Instance.STEP_2)
             {
                 MakeCakePageManager.Instance.STEP_2 = true;

@@ -116,7 +116,7 @@ public class SpaPageViewController : BaseView
         tool.enabled = false;
 
         Transform threadDragger = tool.drager.dragTarget;
-        Vector3 offset = tool.drager.orginToTriggerOffset;
+        Vector3 offset = tool.drager.originToTriggerOffset;
 
         threadDragger.DOMove(tool.currentCollider.transform.position + offset + Vector3.up * 0.5f, 0.3f).OnComplete(
             () =>

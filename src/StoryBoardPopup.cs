@@ -6,7 +6,7 @@ public class StoryBoardPopup : BasePopUp
     public SpriteRenderer bg;
     public SpriteRenderer board;
 
-    public static StoryBoardPopup ShowStoyBoard(string bgPath, string boardPath, string voicePath, float seconds)
+    public static StoryBoardPopup ShowStoryBoard(string bgPath, string boardPath, string voicePath, float seconds)
     {
         StoryBoardPopup popUp = Show<StoryBoardPopup>("StoryBoardPopup");
         popUp.StartCoroutine(popUp.PlayStory(bgPath, boardPath, voicePath, seconds));

@@ -31,7 +31,7 @@ public class TimetablePopup : BasePopUp
     #region 各种动画和检测
     public void MoveItemToStartSlot()
     {
-        StartCoroutine(PlayMoveToStratSlotAnim());
+        StartCoroutine(PlayMoveToStartSlotAnim());
     }
 
     /// <summary>
@@ -51,7 +51,7 @@ public class TimetablePopup : BasePopUp
     {
         var col = tool.currentCollider.transform;
         tool.drager.dragTarget.DOScale(Vector3.one, 0.3f);
-        HideFlashTios();
+        HideFlashTips();
         yield return tool.drager.dragTarget.DOMove(col.position, 0.3f).WaitForCompletion();
         if (m_RightChooseCount >= CHIP_COUNT)
         {
@@ -59,7 +59,7 @@ public class TimetablePopup : BasePopUp
             Close();
         }
     }
-    public IEnumerator PlayMoveToStratSlotAnim()
+    public IEnumerator PlayMoveToStartSlotAnim()
     {
         yield return new WaitForSeconds(0.8f);
         for (int i = 0; i < m_DragItemList.Count; i++)
@@ -97,7 +97,7 @@ public class TimetablePopup : BasePopUp
             m_FlashTips[i].GetComponent<Image>().DOFade(1, 0.2f);
         }
     }
-    public void HideFlashTios()
+    public void HideFlashTips()
     {
         for (int i = 0; i < m_FlashTips.Length; i++)
         {

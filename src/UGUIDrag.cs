@@ -41,7 +41,7 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
     }
 
     // From the trigger point to the target's origin: place the target at (point + offset) to put its trigger on the point.
-    public Vector3 orginToTriggerOffset
+    public Vector3 originToTriggerOffset
     {
         get
         {
@@ -128,7 +128,7 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
             return;
         }
         Vector3 pointer = Camera.main.ScreenToWorldPoint(eventData.position);
-        Vector3 pos = pointer + orginToTriggerOffset;
+        Vector3 pos = pointer + originToTriggerOffset;
         pos.z = dragTarget.position.z;
         dragTarget.position = pos;
     }

@@ -55,10 +55,10 @@ public class UnlockManager
     {
         currentLv = 1;
         PlayerPrefs.SetInt("UnlockMapLevel", 1);
-        SaveCurrentlv();
+        SaveCurrentLv();
     }
 
-    public void SaveCurrentlv()
+    public void SaveCurrentLv()
     {
         PlayerPrefs.SetInt("CurrentLv", currentLv);
         PlayerPrefs.Save();
@@ -75,23 +75,23 @@ public class UnlockManager
         return PlayerPrefs.GetInt("LvCompleteCount", 0);
     }
 
-    public bool GetRateused()
+    public bool GetRateUsed()
     {
         return PlayerPrefs.GetInt("RateUsed", 0) == 1;
     }
 
-    public void SetRateused()
+    public void SetRateUsed()
     {
         PlayerPrefs.SetInt("RateUsed", 1);
         PlayerPrefs.Save();
     }
 
-    public bool IsFristEnterLevel1()
+    public bool IsFirstEnterLevel1()
     {
         return PlayerPrefs.GetInt("FristEnterLevel1", 0) == 0;
     }
 
-    public void SetFristEnterLevel1(int value)
+    public void SetFirstEnterLevel1(int value)
     {
         PlayerPrefs.SetInt("FristEnterLevel1", value);
         PlayerPrefs.Save();
@@ -107,7 +107,7 @@ public class UnlockManager
         }
     }
 
-    public bool IsFristFinishLevel4()
+    public bool IsFirstFinishLevel4()
     {
         if (PlayerPrefs.GetInt("FinishLevel4", 0) != 1)
         {

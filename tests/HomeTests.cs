@@ -118,10 +118,10 @@ public class HomeTests : GameTest
         HomePageManager home = StartHome(0.5f);
         home.OnClickRateus();
         RateUsPopUp rate = Object.FindObjectOfType<RateUsPopUp>();
-        Assert.False(UnlockManager.instance.GetRateused());
+        Assert.False(UnlockManager.instance.GetRateUsed());
 
         rate.OnClickRate();
-        Assert.True(UnlockManager.instance.GetRateused());
+        Assert.True(UnlockManager.instance.GetRateUsed());
         Assert.True(Logged("url: https://example.org/rate"));
     }
 

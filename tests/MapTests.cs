@@ -57,7 +57,7 @@ public class MapTests : GameTest
 
     static void VisitedBefore()
     {
-        UnlockManager.instance.SetFristEnterLevel1(1);
+        UnlockManager.instance.SetFirstEnterLevel1(1);
     }
 
     bool Shows(int level, string state)
@@ -96,7 +96,7 @@ public class MapTests : GameTest
         Assert.True(m_UI.m_TalkUI.leftBubbles[0].gameObject.activeSelf);
         Assert.Equal(-60f, m_UI.btnSkip.anchoredPosition.y, 2);
         Assert.Equal(Vector3.zero, m_View.m_LevelButtonRoot.GetChild(0).localScale);
-        Assert.False(UnlockManager.instance.IsFristEnterLevel1());
+        Assert.False(UnlockManager.instance.IsFirstEnterLevel1());
 
         EngineHost.Run(25f);
         Assert.True(Logged("sound: Map/dialogue4") && Logged("animation: Pillow Blasting"));
@@ -217,7 +217,7 @@ public class MapTests : GameTest
         Assert.Equal(0, Prompts());
         UnlockManager.instance.SaveLvCompleteCount();
         Assert.Equal(1, Prompts());
-        UnlockManager.instance.SetRateused();
+        UnlockManager.instance.SetRateUsed();
         Assert.Equal(0, Prompts());
     }
 

@@ -223,7 +223,7 @@ public class PartyTests : PartySpaTest
         Run(0.1f);
         Equal(5, UnlockManager.instance.GetUnlockMapLevel());
         Equal(5, BasePageManager.sharedData["UnlockedMap"]);
-        True(UnlockManager.instance.IsFristFinishLevel4());
+        True(UnlockManager.instance.IsFirstFinishLevel4());
         PresentLeadsToTheMap();
     }
 
