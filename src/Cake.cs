@@ -203,7 +203,7 @@ public class Cake : MonoBehaviour
         cardData.CopyTo(m_CardData, 0);
     }
 
-    public Texture2D CreateCardTextureAsSorite()
+    public Texture2D CreateCardTexture()
     {
         if (m_CardData == null)
             return null;
@@ -211,15 +211,15 @@ public class Cake : MonoBehaviour
         int width = MakeCakeGameController.s_CakeCardWidth;
         int height = MakeCakeGameController.s_CakeCardHeight;
         byte[] buffer = m_CardData;
-        Texture2D cardToken = new Texture2D(width, height);
-        cardToken.LoadImage(buffer);
+        Texture2D cardTexture = new Texture2D(width, height);
+        cardTexture.LoadImage(buffer);
 
-        return cardToken;
+        return cardTexture;
     }
 
     public void ShowCakeCard()
     {
-        Texture2D card = CreateCardTextureAsSorite();
+        Texture2D card = CreateCardTexture();
         if (card == null)
             return;
 

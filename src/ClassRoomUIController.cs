@@ -33,7 +33,7 @@ public class ClassRoomUIController : MonoBehaviour
     {
     }
 
-    public void ShowHandTip(Vector3 startPos, Vector3 endPos,float during)
+    public void ShowHandTip(Vector3 startPos, Vector3 endPos,float duration)
     {
     }
 

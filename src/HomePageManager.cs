@@ -89,8 +89,8 @@ public class HomePageManager : GamePageManager
     {
         ConfirmPopUpController popUp = ConfirmPopUpController.CreateAlert();
         popUp.txtInfo.fontSize += 5;
-        popUp.Show("Reset all progress?", delegate(bool obj) {
-            if(obj){ 
+        popUp.Show("Reset all progress?", delegate(bool confirmed) {
+            if(confirmed){ 
                 UnlockManager.instance.ResetMapLevel();
             }           
         });

@@ -33,9 +33,9 @@ public class LaunchPageManager : MonoBehaviour
         UnlockManager.instance.Init();
         if (Application.platform == RuntimePlatform.Android)
         {
-            int pcode = AndroidHelper.getIapManagerAndroidObject().GetStatic<int>("platformCode");
+            int platformCode = AndroidHelper.getIapManagerAndroidObject().GetStatic<int>("platformCode");
             // iap are available on google playstore
-            if (pcode == 32)
+            if (platformCode == 32)
             {
                 UnlockManager.full_version = gp_full_version.Trim();
                 UnlockManager.all_content = gp_all_content.Trim();

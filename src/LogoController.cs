@@ -4,11 +4,11 @@ using System.Collections;
 
 public class LogoController : MonoBehaviour, IPointerClickHandler
 {
-    float m_sc;
+    float m_StartScale;
 
 	void Start ()
     {
-        m_sc = transform.localScale.x;
+        m_StartScale = transform.localScale.x;
     }
 
     public void OnPointerClick(PointerEventData eventData)

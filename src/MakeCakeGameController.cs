@@ -500,15 +500,15 @@ public class MakeCakeGameController : BaseView
 
     public IEnumerator PlayMagicWaterEffect(Color waterColor, Vector3 startPos, Vector3 endPos)
     {
-        ParticleSystem mwe = Instantiate(m_MagicWater);
-        mwe.transform.SetParent(m_MagicWater.transform);
-        mwe.transform.position = new Vector3(startPos.x, startPos.y, 0);
-        mwe.startColor = waterColor;
-        mwe.Play();
-        yield return mwe.transform.DOMove(new Vector3(endPos.x, endPos.y, 0), 0.5f).SetEase(Ease.InCubic).WaitForCompletion();
-        mwe.Stop();
+        ParticleSystem magicWater = Instantiate(m_MagicWater);
+        magicWater.transform.SetParent(m_MagicWater.transform);
+        magicWater.transform.position = new Vector3(startPos.x, startPos.y, 0);
+        magicWater.startColor = waterColor;
+        magicWater.Play();
+        yield return magicWater.transform.DOMove(new Vector3(endPos.x, endPos.y, 0), 0.5f).SetEase(Ease.InCubic).WaitForCompletion();
+        magicWater.Stop();
         yield return new WaitForSeconds(0.5f);
-        Destroy(mwe.gameObject);
+        Destroy(magicWater.gameObject);
     }
 
     public void CloseSelectTopBuffer()

@@ -43,7 +43,7 @@ public class MakeCakeUIController : MonoBehaviour
     /// <summary>
     /// show hand tip
     /// </summary>
-    public void ShowHandTip(Vector3 startPos, Vector3 endPos, float during)
+    public void ShowHandTip(Vector3 startPos, Vector3 endPos, float duration)
     {
 
     }

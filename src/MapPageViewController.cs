@@ -163,16 +163,16 @@ public class MapPageViewController : MonoBehaviour
 
     void LoadNextLv()
     {
-        string scenceName  = UnlockManager.LEVEL_NAME_LIST[0];
+        string sceneName  = UnlockManager.LEVEL_NAME_LIST[0];
         if(m_NextLv <= UnlockManager.LEVEL_NAME_LIST.Length)
-            scenceName      = UnlockManager.LEVEL_NAME_LIST[m_NextLv - 1];
+            sceneName      = UnlockManager.LEVEL_NAME_LIST[m_NextLv - 1];
         UnlockManager.currentLv = m_NextLv;
         UnlockManager.instance.SaveCurrentLv();
 
         Transform levelButton = m_LevelButtonRoot.Find("L" + m_NextLv);
         ZoomIn(1.6f, levelButton.position * -1f, 1.2f * 10f);
         
-        Loading.Create(scenceName, 1, false);
+        Loading.Create(sceneName, 1, false);
     }
 
 	public void ZoomIn(float scale, Vector3 endPos, float duration)
@@ -330,8 +330,8 @@ public class MapPageViewController : MonoBehaviour
         StartCoroutine(ShowAnim());
         StartCoroutine(MapPageManager.Instance.uiController.ShowUI());
         
-        int complateCount = UnlockManager.instance.GetLvCompleteCount();
-        if(complateCount>0 && complateCount % 3 == 0 && !UnlockManager.instance.GetRateUsed())
+        int completeCount = UnlockManager.instance.GetLvCompleteCount();
+        if(completeCount>0 && completeCount % 3 == 0 && !UnlockManager.instance.GetRateUsed())
         {  
             BasePopUp.Show<RateUsPopUp>("RateUsPopUp");
         }

@@ -42,12 +42,12 @@ public class ObjectOnDesk : MonoBehaviour
         ClassRoomPageManager.Instance.togetherParticle.Play();
         AudioManager.Instance.PlaySoundEffect(AudioManager.UI_EFFECT_PATH + "shiny");
 
-        var sprs = m_Root.GetComponentsInChildren<SpriteRenderer>();
-        if (sprs != null)
+        var renderers = m_Root.GetComponentsInChildren<SpriteRenderer>();
+        if (renderers != null)
         {
-            foreach (SpriteRenderer item in sprs)
+            foreach (SpriteRenderer item in renderers)
             {
-                item.sortingLayerName = ("Default");
+                item.sortingLayerName = "Default";
             }
         }
     }

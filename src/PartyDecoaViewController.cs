@@ -93,21 +93,21 @@ public class PartyDecoaViewController : BaseView
             //顶层布丁 各一个
             if (idx == 4 || idx == 6)
             {
-                Transform pa = m_TopBufferRoot.Find("One/Slot");
-                Transform imgTsf = Cake.CreateTopBuffer(pa, img);
-                imgTsf.localPosition = Vector3.zero;
-                imgTsf.localScale = Vector3.one * 2;
+                Transform parent = m_TopBufferRoot.Find("One/Slot");
+                Transform topBuffer = Cake.CreateTopBuffer(parent, img);
+                topBuffer.localPosition = Vector3.zero;
+                topBuffer.localScale = Vector3.one * 2;
             }
             //样顶布丁 组合3个
             else
             {
-                Transform pa = m_TopBufferRoot.Find("Three");
-                for (int i = 0; i < pa.childCount; i++)
+                Transform parent = m_TopBufferRoot.Find("Three");
+                for (int i = 0; i < parent.childCount; i++)
                 {
-                    Transform t = pa.GetChild(i);
-                    Transform imgTsf = Cake.CreateTopBuffer(t, img);
-                    imgTsf.localPosition = Vector3.zero;
-                    imgTsf.localScale = Vector3.one * 0.8f;
+                    Transform slot = parent.GetChild(i);
+                    Transform topBuffer = Cake.CreateTopBuffer(slot, img);
+                    topBuffer.localPosition = Vector3.zero;
+                    topBuffer.localScale = Vector3.one * 0.8f;
                 }
             }
         }
@@ -119,7 +119,7 @@ public class PartyDecoaViewController : BaseView
         cake.GetComponent<SpriteRenderer>().color = Cake.s_CakeColorList[colorIndex];
     }
 
-    public void SetCakeFruit(int index, int fruitIdex)
+    public void SetCakeFruit(int index, int fruitIndex)
     {
         Transform fruit = m_CakeList[index].Find("Fruit");
         if (fruit != null)
@@ -127,7 +127,7 @@ public class PartyDecoaViewController : BaseView
             int count = fruit.childCount;
             for (int i = 0; i < count; i++)
             {
-                if (i == fruitIdex)
+                if (i == fruitIndex)
                 {
                     fruit.GetChild(i).gameObject.SetActive(true);
                 }

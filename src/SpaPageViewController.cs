@@ -46,16 +46,16 @@ public class SpaPageViewController : BaseView
             Destroy(sr.gameObject);
             if (m_TearCount == 2)
             {
-                tool.drager.OnTweenOverAction -= Tool1Back;
-                tool.drager.OnTweenOverAction += Tool1Back;
+                tool.drager.OnTweenOverAction -= OnTool1Back;
+                tool.drager.OnTweenOverAction += OnTool1Back;
             }
         }
     }
     int m_TearCount;
 
-    void Tool1Back(UGUIDrag drager)
+    void OnTool1Back(UGUIDrag drager)
     {
-        drager.OnTweenOverAction -= Tool1Back;
+        drager.OnTweenOverAction -= OnTool1Back;
         if (!SpaPageManager.Instance.STEP_1)
         {
             SpaPageManager.Instance.quanpingParticle.Play();
@@ -65,24 +65,24 @@ public class SpaPageViewController : BaseView
         }
     }
 
-    int m_hairShowIndex = 3;
-    int m_hoverHairTick;
+    int m_HairShowIndex = 3;
+    int m_HoverHairTick;
 
     public void OnHoverHair(CollisionTriggerTool tool)
     {
-        m_hoverHairTick++;
-        if (m_hoverHairTick == 90)
+        m_HoverHairTick++;
+        if (m_HoverHairTick == 90)
         {
-            m_hoverHairTick = 0;
-            m_hairShowIndex--;
-            if (m_hairShowIndex > 0)
+            m_HoverHairTick = 0;
+            m_HairShowIndex--;
+            if (m_HairShowIndex > 0)
             {
-                string path = $"Level_Spa/Femal/Bhair_0{m_hairShowIndex}.png";
+                string path = $"Level_Spa/Femal/Bhair_0{m_HairShowIndex}.png";
                 StartCoroutine(LoadSpriteAndReplace(path, hair));
                 SpaPageManager.Instance.quanpingsmallParticle.transform.position = new Vector3(0.69f, 2.82f, 0f);
                 SpaPageManager.Instance.quanpingsmallParticle.Play();
                 AudioManager.Instance.PlaySoundEffect("UI/shiny");
-                if (m_hairShowIndex == 1)
+                if (m_HairShowIndex == 1)
                 {
                     if (tool.draggingTip)
                         Destroy(tool.draggingTip);
@@ -200,13 +200,13 @@ public class SpaPageViewController : BaseView
         Destroy(makeupDirty.gameObject);
     }
 
-    bool m_Tool5Com;
+    bool m_Tool5Complete;
 
     public void OnTool5Complete(FoamTool tool)
     {
         tool.drager.OnTweenOverAction -= OnTool5Back;
         tool.drager.OnTweenOverAction += OnTool5Back;
-        m_Tool5Com = true;
+        m_Tool5Complete = true;
         if (faceDiry)
             faceDiry.DOFade(0, 0.5f);
         SpaPageManager.Instance.quanpingsmallParticle.transform.position = new Vector3(0.71f, 1.7f, 0f);
@@ -225,7 +225,7 @@ public class SpaPageViewController : BaseView
 
     public void CheckTool6Complete()
     {
-        if (m_Tool5Com && !SpaPageManager.Instance.STEP_5)
+        if (m_Tool5Complete && !SpaPageManager.Instance.STEP_5)
         {
             SpaPageManager.Instance.quanpingParticle.Play();
             SpaPageManager.Instance.STEP_5 = true;
