@@ -148,7 +148,7 @@ public class CardPaintPopup : BasePopUp
                     lastDistance = distance;
                 }
 
-                float changeDistance = (distance - lastDistance) *1.0f;
+                float changeDistance = distance - lastDistance;
                 m_SelectedSticker.transform.localScale += new Vector3(changeDistance, changeDistance, 0);
                 if (m_SelectedSticker.transform.localScale.x < 70.0f)
                 {

@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
-using Ease = DG.Tweening.Ease;
-using Sequence = DG.Tweening.Sequence;
 using DG.Tweening.Plugins.Options;
 
 public class ClassRoomGameController : BaseView
@@ -200,7 +198,7 @@ public class ClassRoomGameController : BaseView
         for (int i = 0; i < m_ObjectOnDesk.Count; i++)
         {
             ObjectOnDesk tempObject = m_ObjectOnDesk[i];
-            if (tempObject.m_State == 0)
+            if (tempObject.m_State == ObjectOnDesk.STATE_WAIT_DRAG)
             {
                 tempObject.m_Root.SetParent(tool.drager.dragTarget);
                 tempObject.m_Root.localPosition = Vector3.zero;
@@ -223,7 +221,7 @@ public class ClassRoomGameController : BaseView
         for (int i = 0; i < m_ObjectOnDesk.Count; i++)
         {
             ObjectOnDesk tempObject = m_ObjectOnDesk[i];
-            if (tempObject.m_State == 0)
+            if (tempObject.m_State == ObjectOnDesk.STATE_WAIT_DRAG)
             {
                 tempObject.m_Root.SetParent(parent);
                 tempObject.m_Root.localPosition = Vector3.zero;
@@ -236,13 +234,12 @@ public class ClassRoomGameController : BaseView
     // Hover desk to put item triggered
     public void OnDeskHover(CollisionTriggerTool tool)
     {
-        Transform col = tool.currentCollider.transform;
         ObjectOnDesk tempObject = tool.drager.dragTarget.Find("Item").GetComponent<ObjectOnDesk>();
         if(tempObject != null)
         {
             tool.HideDraggingTip();
             tempObject.m_Root.SetParent(m_Desk);
-            tempObject.SetState(1);
+            tempObject.SetState(ObjectOnDesk.STATE_PLACED);
         }
         m_DragObjectOnDeskProgress++;
         if(m_DragObjectOnDeskProgress >= m_ObjectOnDesk.Count)

@@ -124,7 +124,6 @@ public class MakeCakeGameController : BaseView
             s_CurrentSelectCakeIndex = -1;
             Debug.LogError("OnTool2Hover error in MakeCakeGameController");
         }
-        var animObj = col.Find("arrow");
         mySequence.OnComplete(() =>
         {
             ShowColorPaletterPopup(tool.transform);
@@ -195,7 +194,6 @@ public class MakeCakeGameController : BaseView
         mySequence.Append(tool.drager.dragTarget.DOMove(col.GetChild(3).position, 0.2f));
         mySequence.Play();
         tool.HideDraggingTip();
-        var animObj = col.Find("arrow");
         mySequence.OnComplete(() =>
         {
             ShowSelectBufferPopup(tool.transform);

@@ -7,7 +7,6 @@ using DG.Tweening;
 public class MakeCakeUIController : MonoBehaviour
 {
     public static MakeCakeUIController Instance;
-#pragma warning disable sh2
     public RectTransform m_BtnHome;
     public RectTransform m_BtnStore;
     public RectTransform m_BtnMoregame;
@@ -17,7 +16,6 @@ public class MakeCakeUIController : MonoBehaviour
     private RectTransform m_SecondContent;
     public RectTransform m_BtnLevelComplete;
     public List<RectTransform> m_BarContentList;
-#pragma warning restore sh2
 
     void Awake()
     {

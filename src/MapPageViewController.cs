@@ -54,7 +54,6 @@ public class MapPageViewController : MonoBehaviour
             BasePageManager.sharedData.Remove("UnlockedMap");
             m_HaveUnlockMap = true;
 
-            Transform levelButton = m_LevelButtonRoot.GetChild(m_CurrentUnlockMap - 1);
             SetLevelButtonState(m_CurrentUnlockMap, LEVEL_BUTTON_STATE_LOCK);
         }
     }
@@ -104,11 +103,11 @@ public class MapPageViewController : MonoBehaviour
 
 		switch (state)
 		{
-			case 0:
+			case LEVEL_BUTTON_STATE_ACTIVE:
 				MapPageManager.Instance.togetherParticle.transform.position = evt.pointerOnObject.transform.GetChild(0).position;
 				MapPageManager.Instance.togetherParticle.Play();
 
-				SetLevelButtonState(m_NextLv, 2);
+				SetLevelButtonState(m_NextLv, LEVEL_BUTTON_STATE_SELECT);
 				int unlockMapLv		= UnlockManager.instance.GetUnlockMapLevel();
 				for (int i = 1; i <= unlockMapLv; i ++)
 				{

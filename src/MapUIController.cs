@@ -27,14 +27,14 @@ public class MapUIController : MonoBehaviour
         AudioManager.Instance.PlaySoundEffect("UI/RopeSwing", 1, 0.4f);
 
         int audio = PlayerPrefs.GetInt("audio", 1);
-        btnSound.GetComponent<Toggle>().isOn = audio == 0;
-        btnSound.GetComponent<Toggle>().onValueChanged.AddListener(OnAudioChange);
+        btnSound.isOn = audio == 0;
+        btnSound.onValueChanged.AddListener(OnAudioChange);
     }
 
     private void OnAudioChange(bool flag)
     {
         AudioManager.Instance.PlaySoundEffect("UI/button_common");
-        btnSound.GetComponent<Toggle>().isOn = flag;
+        btnSound.isOn = flag;
         PlayerPrefs.SetInt("audio", flag ? 0 : 1);
         AudioListener.volume = flag ? 0 : 1;
         PlayerPrefs.Save();

@@ -7,7 +7,6 @@ using DG.Tweening;
 public class SelectFruitPopup : BasePopUp
 {
 
-#pragma warning disable sh2
     public RectTransform m_CakePlate;
     public List<RectTransform> m_SelectStyleRoot;
     public List<Transform> m_DragStartSlot;
@@ -21,7 +20,6 @@ public class SelectFruitPopup : BasePopUp
     public Image m_Bg;
     protected int m_RightChooseCount;
     protected int m_CurrentChooseStyle = -1;
-#pragma warning restore sh2
 
     void Awake()
     {
@@ -51,7 +49,7 @@ public class SelectFruitPopup : BasePopUp
             Transform temp = m_SelectStyleRoot[i].GetChild(0);
             if (temp != null)
             {
-                m_CakeList.Add(m_SelectStyleRoot[i].GetChild(0).GetComponent<RectTransform>());
+                m_CakeList.Add(temp.GetComponent<RectTransform>());
             }
         }
         m_CakeList[selectIndex].SetParent(m_CakePlate.transform);
