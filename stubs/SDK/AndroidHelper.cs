@@ -3,19 +3,9 @@ using UnityEngine;
 
 public static class AndroidHelper
 {
-    public static JavaObject getIapManagerAndroidObject()
+    public static AndroidJavaObject getIapManagerAndroidObject()
     {
         Debug.Log("[SDK] AndroidHelper.getIapManagerAndroidObject()");
-        return new JavaObject();
-    }
-
-    // The Java object's static fields: none here, so each reads as its default.
-    public sealed class JavaObject
-    {
-        public T GetStatic<T>(string field)
-        {
-            Debug.Log("[SDK] AndroidHelper.JavaObject.GetStatic(\"" + field + "\")");
-            return default(T);
-        }
+        return new AndroidJavaObject();
     }
 }

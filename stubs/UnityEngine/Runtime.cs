@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's runtime services: Time, Application, PlayerPrefs (kept in a file under
-// Application.persistentDataPath), Screen, Input (fed by the host), Debug, Resources and QualitySettings.
+// Application.persistentDataPath), Screen, Input (fed by the host), Debug, Resources, QualitySettings and
+// AndroidJavaObject.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -33,6 +34,16 @@ namespace UnityEngine
         {
             EngineHost.quitRequested = true;
             EngineHost.Record("quit");
+        }
+    }
+
+    // A Java object of the Android player: its static fields, none here, each read as its default.
+    public class AndroidJavaObject
+    {
+        public T GetStatic<T>(string fieldName)
+        {
+            Debug.Log("AndroidJavaObject.GetStatic(\"" + fieldName + "\")");
+            return default(T);
         }
     }
 
